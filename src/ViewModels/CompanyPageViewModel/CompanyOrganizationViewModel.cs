@@ -1,0 +1,38 @@
+using CosmoONE.PortalService.Dtos;
+using SDK.Interfaces.Attachment;
+
+namespace Application.ViewModels.CompanyPageViewModel;
+
+/// <summary>
+/// Holds an organization's party ID and its attachment categories, fetched only when none were
+/// passed in.
+/// </summary>
+public class CompanyOrganizationViewModel
+{
+    private readonly IAttachmentService _attachmentService;
+    public int OrganizationPartyId { get; set; }
+    public List<AttachmentCategoryDTO> AttachmentCategories { get; set; } = new();
+
+    public CompanyOrganizationViewModel(int partyId, List<AttachmentCategoryDTO> attachmentCategories, 
+        IAttachmentService attachmentService)
+    {
+        _attachmentService = attachmentService;
+        OrganizationPartyId = partyId;
+        AttachmentCategories = attachmentCategories;
+        // Started without await, so the constructor returns before any fetch finishes and
+        // exceptions from it are not observed here.
+        Initialize();
+    }
+
+    /// <summary>
+    /// Initializes the view model.
+    /// </summary>
+    public async Task Initialize()
+    {
+        // Only null triggers a fetch; an empty list that was passed in is kept as it is.
+        if (AttachmentCategories == null)
+        {
+            AttachmentCategories = await _attachmentService.GetAttachmetsCategories(CancellationToken.None);
+        }
+    }
+}
