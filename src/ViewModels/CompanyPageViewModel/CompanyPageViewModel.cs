@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using CosmoONE.PortalService.Dtos.Finance;
 using SDK.Interfaces.Organization;
 using SDK.Interfaces.SupplierRegistries;
 using SDK.Interfaces.CompanyProfiles;

@@ -3,7 +3,6 @@ using CosmoONE.Common.Utilities.Enums;
 using CosmoONE.PortalService.Dtos;
 using CosmoONE.PortalService.Dtos.Filter;
 using Application.Interfaces.Helpers;
-using SDK.Constants;
 using SDK.Dtos;
 using SDK.Interfaces.CompanyProfiles;
 using SDK.Interfaces.Language;

@@ -1,9 +1,7 @@
 using AutoMapper;
 using CosmoONE.PortalService.Dtos;
-using SDK.Interfaces.Integration;
 using SDK.Interfaces.Organization;
 using Microsoft.AspNetCore.Components;
-using SDK.Constants;
 using static CosmoONE.Common.Utilities.Enums.Enums;
 
 namespace Application.ViewModels.IntegrationViewModel

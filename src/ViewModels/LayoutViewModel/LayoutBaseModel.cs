@@ -1,4 +1,4 @@
-using VeldaBex.PortalService.Dtos.Filter;
+using CosmoONE.PortalService.Dtos.Filter;
 using SDK.Interfaces.Attachment;
 using System;
 using System.IO;

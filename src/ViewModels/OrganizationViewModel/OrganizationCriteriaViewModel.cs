@@ -1,6 +1,6 @@
-using VeldaBex.Common.Utilities.Enums;
-using VeldaBex.Common.Utilities.Extensions;
-using Enums = VeldaBex.Common.Utilities.Enums.Enums;
+using CosmoONE.Common.Utilities.Enums;
+using CosmoONE.Common.Utilities.Extensions;
+using Enums = CosmoONE.Common.Utilities.Enums.Enums;
 
 namespace Application.ViewModels.OrganizationViewModel;
 

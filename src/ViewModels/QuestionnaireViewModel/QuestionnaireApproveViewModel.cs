@@ -1,6 +1,6 @@
 using SDK.Interfaces.Attachment;
-using static VeldaBex.Common.Utilities.Enums.Enums;
-using VeldaBex.PortalService.Dtos;
+using static CosmoONE.Common.Utilities.Enums.Enums;
+using CosmoONE.PortalService.Dtos;
 using SDK.Interfaces.Questionnaire;
 
 namespace Application.ViewModels.QuestionnaireViewModel;

@@ -1,5 +1,5 @@
-using VeldaBex.Common.Utilities.Enums;
-using VeldaBex.PortalService.Dtos;
+using CosmoONE.Common.Utilities.Enums;
+using CosmoONE.PortalService.Dtos;
 using SDK.Interfaces.Questionnaire;
 
 namespace Application.ViewModels.QuestionnaireViewModel

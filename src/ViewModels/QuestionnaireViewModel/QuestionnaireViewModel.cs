@@ -1,10 +1,10 @@
 using SDK.Interfaces.Attachment;
-using static VeldaBex.Common.Utilities.Enums.Enums;
-using VeldaBex.PortalService.Dtos;
+using static CosmoONE.Common.Utilities.Enums.Enums;
+using CosmoONE.PortalService.Dtos;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.Configuration;
 using SDK.Interfaces.Questionnaire;
-using SDK.Organization;
+using SDK.Interfaces.Organization;
 
 
 namespace Application.ViewModels.QuestionnaireViewModel

@@ -1,6 +1,6 @@
 using Application.Services;
-using VeldaBex.Common.Utilities.Enums;
-using VeldaBex.PortalService.Dtos;
+using CosmoONE.Common.Utilities.Enums;
+using CosmoONE.PortalService.Dtos;
 using Microsoft.AspNetCore.Components.Forms;
 using SDK.Interfaces.Questionnaire;
 

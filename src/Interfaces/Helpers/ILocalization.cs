@@ -1,0 +1,7 @@
+namespace Application.Interfaces.Helpers
+{
+    public interface ILocalization
+    {
+        public void Test();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Application.ViewModels.RoleViewModel
+{
+    public class CoreRoleViewModel
+    {
+    }
+}

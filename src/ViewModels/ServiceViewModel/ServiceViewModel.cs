@@ -1,0 +1,6 @@
+namespace Application.ViewModels.ServiceViewModel
+{
+    public class ServiceViewModel
+    {
+    }
+}
