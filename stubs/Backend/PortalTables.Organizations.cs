@@ -1,0 +1,18 @@
+// Stand-in for the portal back end's database, organization area: the tables of invitations and their
+// reference codes that the in-memory organization service reads and changes.
+using CosmoONE.PortalService.Dtos;
+
+namespace Stubs.Backend
+{
+    public partial class PortalTables
+    {
+        /// <summary>Invitations the organization service has sent, oldest first.</summary>
+        public List<InviteOrganizationsDto> Invitations { get; } = new();
+
+        /// <summary>Invitation reference code to the id of the invited organization.</summary>
+        public Dictionary<string, int> InvitationReferenceCodes { get; } = new();
+
+        /// <summary>Invitation reference codes already used for a completed registration.</summary>
+        public HashSet<string> UsedInvitationReferenceCodes { get; } = new();
+    }
+}
