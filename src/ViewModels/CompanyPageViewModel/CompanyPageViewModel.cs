@@ -86,11 +86,15 @@ namespace Application.ViewModels.CompanyPageViewModel
             // code is what the CPV, registry and profile localization calls receive.
             _selectedLanguage = languageCode.Split('-')[0];
             SearchOrg.SuplierCatergories = await _supplierCategoriesService.GetCategories(CancellationToken.None);
+            // For the global directory the list is not loaded up front and waits for an explicit
+            // search; otherwise the search runs first so the preselected company can be found in it.
+            if (!SearchOrg.SerchInGlobalDirectory)
+            {
+                await SearchOrganizations();
+            }
+
             if (!string.IsNullOrWhiteSpace(selectedCompanyIdentifier))
             {
-                // AllOrganizations is still empty here on a first call, because the search below
-                // runs afterward, so the lookup only matches when the model already holds results
-                // from an earlier search.
                 var org = AllOrganizations.Where(o => o.Identifier == selectedCompanyIdentifier).FirstOrDefault();
                 if (org != null)
                 {
@@ -100,13 +104,6 @@ namespace Application.ViewModels.CompanyPageViewModel
                 // Runs even when no organization matched; with no positive id the file-count fetch
                 // does nothing.
                 await GetCategoryFileCountForOrganization();
-            }
-
-            // For the global directory the list is not loaded up front and waits for an explicit
-            // search.
-            if (!SearchOrg.SerchInGlobalDirectory)
-            {
-                await SearchOrganizations();
             }
         }
 
