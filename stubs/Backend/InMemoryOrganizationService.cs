@@ -105,7 +105,8 @@ namespace Stubs.Backend
 
         public Task<bool> AlreadyRegisteredOrganizationCheck(string referenceCode)
         {
-            return Task.FromResult(_tables.UsedInvitationReferenceCodes.Contains(referenceCode));
+            return Task.FromResult(_tables.InvitationReferenceCodes.TryGetValue(referenceCode, out var organizationId)
+                && _tables.TenantOrganizationIds.Contains(organizationId));
         }
 
         public Task<UserDto> GetOrganizationAdministrator(int organizationPartyId)

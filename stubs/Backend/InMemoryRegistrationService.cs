@@ -48,13 +48,18 @@ namespace Stubs.Backend
 
         public Task<OrganizationCreationResponseDto> CreateOrganizationAsync(CreateOrganizationDto organization)
         {
-            if (_tables.Organizations.Any(o => o.VatCountry?.Id == organization.VatCountryId && o.RegistrationNumber == organization.RegistrationNumber))
+            // An organization of the global directory (an invited one) is registered under its own id;
+            // one already registered with the tenant is refused.
+            var existing = _tables.Organizations.FirstOrDefault(o => o.VatCountry?.Id == organization.VatCountryId && o.RegistrationNumber == organization.RegistrationNumber);
+            if (existing != null && _tables.TenantOrganizationIds.Contains(existing.Id))
             {
                 return Task.FromResult(new OrganizationCreationResponseDto { success = false });
             }
+            _tables.Organizations.Remove(existing);
             var created = new OrganizationDto
             {
-                Id = _tables.Organizations.Select(o => o.Id).DefaultIfEmpty(0).Max() + 1,
+                Id = existing?.Id ?? _tables.Organizations.Select(o => o.Id).DefaultIfEmpty(0).Max() + 1,
+                OrgId = existing?.OrgId,
                 Name = organization.Name,
                 TradingName = organization.TradingName,
                 Description = organization.Description,

@@ -1,5 +1,6 @@
 // Stand-in for the portal back end's database, organization area: the tables of invitations and their
-// reference codes that the in-memory organization service reads and changes.
+// reference codes that the in-memory organization service reads and changes. An invitation is used once
+// its organization is registered with the tenant.
 using CosmoONE.PortalService.Dtos;
 
 namespace Stubs.Backend
@@ -11,8 +12,5 @@ namespace Stubs.Backend
 
         /// <summary>Invitation reference code to the id of the invited organization.</summary>
         public Dictionary<string, int> InvitationReferenceCodes { get; } = new();
-
-        /// <summary>Invitation reference codes already used for a completed registration.</summary>
-        public HashSet<string> UsedInvitationReferenceCodes { get; } = new();
     }
 }

@@ -21,9 +21,14 @@ namespace Application.Tests
         private void InviteOrganization(string code)
         {
             var tables = _portal.Tables;
-            tables.Organizations.Add(new OrganizationDto { Id = 3, Name = "Acme", Address = new AddressDto { CountryId = 2 } });
+            tables.Organizations.Add(new OrganizationDto
+            {
+                Id = 3, Name = "Acme", RegistrationNumber = "123", PartyType = new(), VatCountry = new() { Id = 1 },
+                RegistrationForm = new() { Id = RegistrationForm.New }, Currency = new(), Timezone = new(), Language = new(),
+                Address = new() { City = "Athens", CountryId = 2 }, Rfxs = new() { "rfx@acme.gr" }
+            });
             tables.InvitationReferenceCodes[code] = 3;
-            tables.Users.Add(new UserDto { Id = 9, Email = "admin@acme.gr" });
+            tables.Users.Add(new UserDto { Id = 9, Email = "admin@acme.gr", Address = new() });
             tables.OrganizationAdministrators[3] = 9;
             tables.Countries.AddRange(new CountryDto[] { new() { Id = 1, Name = "Cyprus" }, new() { Id = 2, Name = "Greece" } });
             tables.Languages.Add(new LanguageDto { Id = 1, Name = "English" });
@@ -53,7 +58,7 @@ namespace Application.Tests
         public async Task Nothing_is_loaded_for_a_used_reference_code_or_without_consent()
         {
             InviteOrganization("R1");
-            _portal.Tables.UsedInvitationReferenceCodes.Add("R1");
+            _portal.Tables.TenantOrganizationIds.Add(3);
             var used = Invitation();
             await used.InitializeModel("R1");
             used.ConsentAccept = true;
@@ -61,7 +66,7 @@ namespace Application.Tests
             Assert.True(used.AlreadyRegistered);
             Assert.Null(used.OrganizationDto.Name);
 
-            _portal.Tables.UsedInvitationReferenceCodes.Clear();
+            _portal.Tables.TenantOrganizationIds.Clear();
             var refusing = Invitation();
             await refusing.InitializeModel("R1");
             await refusing.CheckConsentAndContinue();
@@ -88,35 +93,34 @@ namespace Application.Tests
         }
 
         [Fact]
-        public async Task Completing_registers_the_organization_with_its_admin_profile_and_cpvs()
+        public async Task Completing_registers_the_invited_organization_with_its_admin_profile_and_cpvs()
         {
+            InviteOrganization("R1");
             var tables = _portal.Tables;
             var profileCode = Guid.NewGuid().ToString();
             tables.CompanyProfiles.Add(new CompanyProfileDto { ProfileCode = profileCode, CustomerCode = tables.TenantCode });
             tables.CompanyProfiles.Add(new CompanyProfileDto { ProfileCode = Guid.NewGuid().ToString(), CustomerCode = Guid.NewGuid().ToString() });
             var model = Invitation();
-            model.OrganizationDto = new OrganizationDto
-            {
-                Name = "Acme", RegistrationNumber = "123", PartyType = new(), VatCountry = new() { Id = 1 },
-                RegistrationForm = new() { Id = RegistrationForm.New }, Currency = new(), Timezone = new(), Language = new(),
-                Address = new() { City = "Athens", CountryId = 2 }, Rfxs = new() { "rfx@acme.gr" }
-            };
-            model.Admin = new UserDto { Email = "admin@acme.gr", Address = new() };
-            model.SelectedCpvCategories = new() { new() { CpvCode = "03100000" } };
+            await model.InitializeModel("R1");
+            model.ConsentAccept = true;
+            await model.CheckConsentAndContinue();
 
             var response = await model.CompleteRegistration();
-            var created = Assert.Single(tables.Organizations);
             model.SelectedCompanyProfile = Assert.Single(await model.GetCompanyProfileListAsync());
-            await model.FillAssignProfileToOrganizationDto(created.Id);
+            await model.FillAssignProfileToOrganizationDto(3);
             await model.CreateCompanyProfile();
-            await model.SaveCpv(created.Id);
+            await model.SaveCpv(3);
+            await model.InitializeModel("R1");
 
             Assert.True(response.success);
-            Assert.Equal(("Acme", "123", "Athens", "rfx@acme.gr"), (created.Name, created.RegistrationNumber, created.Address.City, Assert.Single(created.Rfxs)));
+            Assert.True(model.AlreadyRegistered);
+            var registered = Assert.Single(tables.Organizations);
+            Assert.Equal((3, "Acme", "123", "Athens", "rfx@acme.gr"), (registered.Id, registered.Name, registered.RegistrationNumber, registered.Address.City, Assert.Single(registered.Rfxs)));
+            Assert.Equal(response.adminpartyid, tables.OrganizationAdministrators[3]);
             Assert.Equal("admin@acme.gr", tables.Users.Single(u => u.Id == response.adminpartyid).Email);
             var assignment = Assert.Single(tables.ProfileAssignments);
-            Assert.Equal((profileCode, tables.TenantCode, created.Id), (assignment.CompanyProfileCode.ToString(), assignment.CustomerCode.ToString(), assignment.PartyId));
-            Assert.Equal("03100000", Assert.Single(tables.CpvRegistrations[created.Id]).CpvCode);
+            Assert.Equal((profileCode, tables.TenantCode, 3), (assignment.CompanyProfileCode.ToString(), assignment.CustomerCode.ToString(), assignment.PartyId));
+            Assert.Equal("03100000", Assert.Single(tables.CpvRegistrations[3]).CpvCode);
         }
     }
 }
