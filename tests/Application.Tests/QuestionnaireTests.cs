@@ -1,0 +1,129 @@
+using Application.ViewModels.QuestionnaireViewModel;
+using CosmoONE.PortalService.Dtos;
+using Stubs.Backend;
+using Stubs.Host;
+using Xunit;
+
+namespace Application.Tests
+{
+    public class QuestionnaireTests
+    {
+        private readonly TestPortal _portal = new();
+
+        private QuestionnaireReplyDto Reply(params QuestionnaireReplyQuestionDto[] questions)
+        {
+            var reply = new QuestionnaireReplyDto { ReplyCode = Guid.NewGuid() };
+            reply.ReplySections.Add(new ReplySectionDto { QuestionnaireReplyQuestionDtos = questions.ToList() });
+            _portal.Tables.QuestionnaireReplies.Add(reply);
+            return reply;
+        }
+
+        private static QuestionnaireReplyQuestionDto Question(int sortOrder, string type)
+        {
+            return new QuestionnaireReplyQuestionDto { QuestionCode = Guid.NewGuid(), SortOrder = sortOrder, QuestionType = type };
+        }
+
+        [Fact]
+        public async Task Approver_records_decisions_on_approvable_answers_and_mirrors_the_reply_status()
+        {
+            var approvable = new QuestionnaireReplyQuestionDto { NeedsApproval = true, QuestionnaireReplyAnswer = new() { ReplyAnswerCode = Guid.NewGuid() } };
+            var reply = Reply(approvable, new QuestionnaireReplyQuestionDto { QuestionnaireReplyAnswer = new() { ReplyAnswerCode = Guid.NewGuid() } });
+            reply.ReplySections.Add(new ReplySectionDto());
+            var model = new QuestionnaireApproveViewModel(new InMemoryQuestionnairesService(_portal.Tables), null, reply.ReplyCode);
+
+            await model.InitializeModel();
+            Assert.True(await model.SetApproveStatus(approvable, "REJECTED", "blurry"));
+
+            Assert.Equal(new[] { approvable.QuestionnaireReplyAnswer }, model.GetAllQuestionnaireReplyAnswers());
+            var approval = Assert.Single(_portal.Tables.ReplyApprovals);
+            Assert.Equal((approvable.QuestionnaireReplyAnswer.ReplyAnswerCode.Value, "REJECTED", "blurry"), (approval.ReplyAnswerCode, approval.ApprovalStatus, approval.ReasonText));
+            model.UptateQuestionnaireReplyStatus("REJECTED");
+            Assert.Equal("WAITINGCORRECTION", reply.Status);
+            model.UptateQuestionnaireReplyStatus("APPROVED");
+            model.UptateQuestionnaireReplyStatus("PENDING");
+            Assert.Equal(("CONFIRMED", 3), (reply.Status, reply.ReplyStatus));
+        }
+
+        [Fact]
+        public async Task Replies_list_holds_only_the_selected_organizations_replies()
+        {
+            var own = new QuestionnaireReplyMiniDto { PartyId = 4 };
+            _portal.Tables.ReplySummaries.AddRange(new[] { own, new QuestionnaireReplyMiniDto { PartyId = 5 } });
+            var model = new QuestionnaireRepliesViewModel(new InMemoryQuestionnairesService(_portal.Tables), 4);
+
+            await model.InitializeModel();
+
+            Assert.Equal(new[] { own }, model.QuestionnaireReplies);
+        }
+
+        [Fact]
+        public async Task Answering_follows_branches_retraces_them_on_back_and_submits_at_the_last_question()
+        {
+            var first = Question(1, "RESPONSE");
+            var multi = Question(2, "MSELECTION");
+            var last = Question(3, "RESPONSE");
+            first.QuestionnaireQuestionOptions.Add(new() { QuestionOptionText = "Skip", GoToQuestionCode = last.QuestionCode });
+            var reply = Reply(first, multi, last);
+            var model = new QuestionnaireViewModel(new InMemoryQuestionnairesService(_portal.Tables), null, _portal.Configuration);
+            await model.InitializeModel(reply.ReplyCode.ToString());
+
+            first.QuestionnaireReplyAnswer.AnswerStringValue = "Skip";
+            await model.Next();
+            Assert.Same(last, model.QuestionToShow);
+            Assert.True(model.LastQuestion);
+            await model.Back();
+            Assert.Same(first, model.QuestionToShow);
+            first.QuestionnaireReplyAnswer.AnswerStringValue = "Go on";
+            await model.Next();
+            Assert.Same(multi, model.QuestionToShow);
+            model.SelectedOptions = new[] { "a", "b" };
+            await model.Next();
+            await model.Next();
+
+            Assert.Equal("a|b", multi.QuestionnaireReplyAnswer.AnswerStringValue);
+            Assert.True(model.EndQuestionnaire);
+            Assert.Equal("ACTIVE", _portal.Tables.QuestionnaireReplies[0].Status);
+        }
+
+        [Fact]
+        public async Task File_answer_is_attached_on_next_and_a_draft_save_marks_the_reply_temporary()
+        {
+            var upload = Question(1, "FILEUPLOAD");
+            var reply = Reply(upload, Question(2, "RESPONSE"));
+            var model = new QuestionnaireViewModel(new InMemoryQuestionnairesService(_portal.Tables), null, _portal.Configuration);
+            await model.InitializeModel(reply.ReplyCode.ToString());
+            var category = Guid.NewGuid();
+            model.SellectedAttachmentcategoryDto = new AttachmentCategoryDTO { AttachmentCategoryCode = category };
+            model.File = new BytesBrowserFile("cert.pdf", new byte[] { 1, 2 });
+
+            await model.Next();
+            Assert.True(await model.Submit(true));
+
+            var file = upload.QuestionnaireReplyAnswer.File;
+            Assert.Equal((category, "cert.pdf", 2, DateTime.MaxValue), (file.AttachmentCategoryCode, file.FileName, file.FileSize, file.ExpirationDate));
+            Assert.Equal(new byte[] { 1, 2 }, file.FileBytes);
+            Assert.Null(model.File);
+            Assert.True(model.IsTemporarySaved);
+            Assert.Equal("TEMPORARY", _portal.Tables.QuestionnaireReplies[0].Status);
+        }
+
+        [Fact]
+        public async Task Settings_list_templates_in_the_language_download_the_template_and_upload_excel()
+        {
+            var greek = new QuestionnaireInfoDto { LanguageCode = "el" };
+            _portal.Tables.QuestionnaireInfos.AddRange(new[] { greek, new QuestionnaireInfoDto { LanguageCode = "en" } });
+            _portal.Tables.QuestionnaireTemplate = new byte[] { 9, 8 };
+            var model = new QustionnaireSettingViewModel(new InMemoryQuestionnairesService(_portal.Tables), "el");
+
+            await model.Initialize();
+            var template = new MemoryStream();
+            await (await model.DownloadTemplate()).CopyToAsync(template);
+            await model.UploadExcel(new BytesBrowserFile("q.xlsx", new byte[512000]));
+            await Assert.ThrowsAsync<IOException>(() => model.UploadExcel(new BytesBrowserFile("big.xlsx", new byte[512001])));
+
+            Assert.Equal(new[] { greek }, model.questionnaireInfoDtos);
+            Assert.Equal(new byte[] { 9, 8 }, template.ToArray());
+            Assert.Equal(512000, Assert.Single(_portal.Tables.UploadedQuestionnaireFiles).Length);
+        }
+    }
+}
