@@ -47,15 +47,13 @@ public class CompanyProfilesViewModel
         CompanyProfileDtoList =
             await _companyProfilesService.GetCompanyProfilesByCustomerCode(new Guid(_apiOptions.xTenant),
                 _selectedLanguage);
-        // Selects the first profile right away; First throws InvalidOperationException when the
-        // tenant has no profiles. The questionnaire list is loaded only afterwards, so this first
-        // selection matches against an empty list and picks no questionnaires.
-        SelectCompanyProfile(null);
-
         LanguageDtoList =
             await _supplierCategoriesService.GetCustomerLanguages(_apiOptions.xTenant, CancellationToken.None);
 
         QuestionnaireDtoList = await _questionnairesService.GetAllQuestionnaires(_selectedLanguage);
+        // Selects the first profile once the questionnaires are loaded, so its questionnaires are
+        // picked; First throws InvalidOperationException when the tenant has no profiles.
+        SelectCompanyProfile(null);
     }
 
     public CompanyProfileLocalizationDto FillNewCompanyProfileLocalizationDto(string langcode)
