@@ -1,5 +1,8 @@
 using Application.ViewModels.CategoryViewModel;
+using Application.ViewModels.CustomerViewModel;
+using Application.ViewModels.OrganizationViewModel;
 using Application.ViewModels.PageResult;
+using Application.ViewModels.SettingsViewModel;
 using Application.ViewModels.UserViewModel;
 using CosmoONE.Common.Utilities.Base;
 using CosmoONE.PortalService.Dtos;
@@ -12,7 +15,7 @@ namespace Application.Tests
         private readonly TestPortal _portal = new();
 
         [Fact]
-        public void Profile_maps_category_trees_and_users_to_view_models()
+        public void Profile_maps_category_trees_users_organizations_customers_and_lookups_to_view_models()
         {
             var tree = new CategoryDto
             {
@@ -31,6 +34,9 @@ namespace Application.Tests
             Assert.Equal(7, mappedUser.Id);
             Assert.Equal("ann@acme.test", mappedUser.UserName);
             Assert.True(mappedUser.IsSupplier);
+            Assert.Equal("EL", _portal.Mapper.Map<OrganizationViewModel>(new OrganizationDto { VatCountry = new() { Code = "EL" } }).VatCountry.Code);
+            Assert.Equal("portal.test", _portal.Mapper.Map<CustomerViewModel>(new CustomerDto { DomainName = "portal.test" }).DomainName);
+            Assert.Equal("Greece", Assert.Single(_portal.Mapper.Map<List<CountryViewModel>>(new List<CountryDto> { new() { Name = "Greece" } })).Name);
         }
 
         [Fact]
