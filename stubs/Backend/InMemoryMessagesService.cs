@@ -61,6 +61,11 @@ namespace Stubs.Backend
             {
                 message.SenderPartyId = _tables.CurrentPartyId;
             }
+            foreach (var attachment in message.Attachments ?? new List<MessagesAttachmentDto>())
+            {
+                attachment.MessageCode = message.MessageCode;
+                _tables.MessageAttachments.Add(attachment);
+            }
             _tables.Messages.Add(message);
             return Task.FromResult(true);
         }

@@ -539,11 +539,13 @@ namespace CosmoONE.PortalService.Dtos
         public string CreatedBy { get; set; }
         public string Subject { get; set; }
         public DateTime DateCreated { get; set; }
+        public List<MessagesAttachmentDto> Attachments { get; set; }
     }
 
     public class MessagesAttachmentDto
     {
         public Guid MessageCode { get; set; }
         public string FileName { get; set; }
+        public byte[] FileContent { get; set; }
     }
 }

@@ -92,7 +92,10 @@ namespace Application.Tests
 
             await page.SelectCategory(unused);
             Assert.Same(unused, page.SelectedCategoryDto.CategoryDto);
-            Assert.Empty(page.SelectedCategoryDto.SelectedAttachementOrganizationDto.customersAttachmentDtos);
+            var empty = Assert.Single(page.SelectedCategoryDto.SuppliersWithAttachments);
+            Assert.Same(empty, page.SelectedCategoryDto.SelectedAttachementOrganizationDto);
+            Assert.Equal(7, empty.PartyId);
+            Assert.Empty(empty.customersAttachmentDtos);
         }
 
         [Fact]

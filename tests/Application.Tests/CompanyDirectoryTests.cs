@@ -95,6 +95,8 @@ namespace Application.Tests
             await model.SelectCategory(Guid.NewGuid(), true, false);
             Assert.Empty(model.SelectedAttachementOrganizationDto.customersAttachmentDtos);
             Assert.False(model.CanSupplierDownloadFromSelectedCategory);
+            await model.SelectCategory(Category, false, null);
+            Assert.Equal((Category.ToString(), false, true), (model.SelectedCategoryCode, model.SelectedCategoryNeesExpiration, model.CanSupplierDownloadFromSelectedCategory));
 
             await model.Edit(new ViewOrganizationDto { Id = 2 });
             await model.SelectCategory(Category, false, null);

@@ -34,6 +34,8 @@ namespace Application.Tests
             Assert.Equal(new[] { 1, 0 }, fromServer.SelectedCpvMasterCategoryList.Select(c => c.Count));
             Assert.Equal(new[] { 0, 2 }, fromPicks.SelectedCpvMasterCategoryList.Select(c => c.Count));
             Assert.Equal(2, fromPicks.SelectedMasterCategoriesCpvDictionary["09"].Count);
+            await fromPicks.InitializeCpvCategoriesComponent("en", 7, new List<CustomerCPVCategoryDto> { Code("031", "03") }, true);
+            Assert.Equal(new[] { 1, 0 }, fromPicks.SelectedCpvMasterCategoryList.Select(c => c.Count));
         }
 
         [Fact]

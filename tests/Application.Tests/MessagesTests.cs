@@ -61,7 +61,7 @@ namespace Application.Tests
         }
 
         [Fact]
-        public async Task Composed_message_carries_the_tenant_and_kept_attachments_to_the_reply_organization()
+        public async Task Sent_message_carries_the_tenant_and_the_kept_attachments_to_the_reply_organization()
         {
             var model = Model();
             var message = await model.FillNewMessage();
@@ -72,12 +72,16 @@ namespace Application.Tests
             message.RecipientPartyId = (await model.GetReplyOrganization(7)).Id;
             await model.CreateMessage(message);
 
-            Assert.Equal(new Guid(_portal.Options.xTenant), message.CustomerCode);
-            var kept = Assert.Single(model.Attachments);
-            Assert.Equal(("b.pdf", 2L), (kept.Item1, kept.Item2));
-            Assert.Equal(new byte[] { 2, 3 }, kept.Item3);
+            await model.GetNewMessages();
+            var sent = Assert.Single(model.AllOutgoingMessages);
+            await model.GetMessageAttachments(sent);
+
+            Assert.Equal((new Guid(_portal.Options.xTenant), 7), (sent.CustomerCode, sent.RecipientPartyId));
+            Assert.Empty(model.Attachments);
+            var kept = Assert.Single(model.messageAttachments);
+            Assert.Equal("b.pdf", kept.FileName);
+            Assert.Equal(new byte[] { 2, 3 }, kept.FileContent);
             Assert.Equal("ADM", model.ReplyOrganization.Identifier);
-            Assert.Equal(7, Assert.Single(_portal.Tables.Messages).RecipientPartyId);
         }
 
         [Fact]

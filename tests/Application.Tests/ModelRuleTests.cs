@@ -35,7 +35,7 @@ namespace Application.Tests
             Assert.Equal("abc...", model.TruncateText("abcdef", 3));
             Assert.Equal("abc", model.TruncateText("abc", 3));
             Assert.Equal(string.Empty, model.TruncateText(null, 3));
-            Assert.Equal("ab c", model.ExtractPlainText("<p>a&nbsp;<br>b \n  c</p>"));
+            Assert.Equal("lot 3b c", model.ExtractPlainText("<p>lot&nbsp;3<br>b \n  c</p>"));
         }
 
         [Fact]

@@ -67,29 +67,32 @@ namespace Application.Tests
             var model = new QuestionnaireViewModel(new InMemoryQuestionnairesService(_portal.Tables), null, _portal.Configuration);
             await model.InitializeModel(reply.ReplyCode.ToString());
 
-            first.QuestionnaireReplyAnswer.AnswerStringValue = "Skip";
+            model.QuestionToShow.QuestionnaireReplyAnswer.AnswerStringValue = "Skip";
             await model.Next();
-            Assert.Same(last, model.QuestionToShow);
+            Assert.Equal(last.QuestionCode, model.QuestionToShow.QuestionCode);
             Assert.True(model.LastQuestion);
             await model.Back();
-            Assert.Same(first, model.QuestionToShow);
-            first.QuestionnaireReplyAnswer.AnswerStringValue = "Go on";
+            Assert.Equal(first.QuestionCode, model.QuestionToShow.QuestionCode);
+            model.QuestionToShow.QuestionnaireReplyAnswer.AnswerStringValue = "Go on";
             await model.Next();
-            Assert.Same(multi, model.QuestionToShow);
+            Assert.Equal(multi.QuestionCode, model.QuestionToShow.QuestionCode);
             model.SelectedOptions = new[] { "a", "b" };
+            await model.Next();
+            await model.Back();
+            Assert.Equal(new[] { "a", "b" }, model.SelectedOptions);
             await model.Next();
             await model.Next();
 
-            Assert.Equal("a|b", multi.QuestionnaireReplyAnswer.AnswerStringValue);
+            var stored = _portal.Tables.QuestionnaireReplies[0];
+            Assert.Equal("a|b", stored.ReplySections[0].QuestionnaireReplyQuestionDtos[1].QuestionnaireReplyAnswer.AnswerStringValue);
             Assert.True(model.EndQuestionnaire);
-            Assert.Equal("ACTIVE", _portal.Tables.QuestionnaireReplies[0].Status);
+            Assert.Equal("ACTIVE", stored.Status);
         }
 
         [Fact]
-        public async Task File_answer_is_attached_on_next_and_a_draft_save_marks_the_reply_temporary()
+        public async Task File_answers_are_attached_on_next_the_last_before_the_submit_and_a_draft_save_marks_the_reply_temporary()
         {
-            var upload = Question(1, "FILEUPLOAD");
-            var reply = Reply(upload, Question(2, "RESPONSE"));
+            var reply = Reply(Question(1, "FILEUPLOAD"), Question(2, "FILEUPLOAD"));
             var model = new QuestionnaireViewModel(new InMemoryQuestionnairesService(_portal.Tables), null, _portal.Configuration);
             await model.InitializeModel(reply.ReplyCode.ToString());
             var category = Guid.NewGuid();
@@ -97,14 +100,20 @@ namespace Application.Tests
             model.File = new BytesBrowserFile("cert.pdf", new byte[] { 1, 2 });
 
             await model.Next();
-            Assert.True(await model.Submit(true));
-
-            var file = upload.QuestionnaireReplyAnswer.File;
-            Assert.Equal((category, "cert.pdf", 2, DateTime.MaxValue), (file.AttachmentCategoryCode, file.FileName, file.FileSize, file.ExpirationDate));
-            Assert.Equal(new byte[] { 1, 2 }, file.FileBytes);
             Assert.Null(model.File);
+            Assert.True(await model.Submit(true));
             Assert.True(model.IsTemporarySaved);
             Assert.Equal("TEMPORARY", _portal.Tables.QuestionnaireReplies[0].Status);
+            model.File = new BytesBrowserFile("end.pdf", new byte[] { 3 });
+            await model.Next();
+
+            var stored = _portal.Tables.QuestionnaireReplies[0];
+            var questions = stored.ReplySections[0].QuestionnaireReplyQuestionDtos;
+            var file = questions[0].QuestionnaireReplyAnswer.File;
+            Assert.Equal((category, "cert.pdf", 2, DateTime.MaxValue), (file.AttachmentCategoryCode, file.FileName, file.FileSize, file.ExpirationDate));
+            Assert.Equal(new byte[] { 1, 2 }, file.FileBytes);
+            Assert.Equal("end.pdf", questions[1].QuestionnaireReplyAnswer.File.FileName);
+            Assert.Equal("ACTIVE", stored.Status);
         }
 
         [Fact]

@@ -40,6 +40,9 @@ namespace Application.Tests
             Assert.Same(first, model.SelectedSupplierRegistry);
             Assert.Equal(new[] { parent, child }, model.SelectedQuestionnaireDtos);
             Assert.Same(excluded, Assert.Single(model.SelectedCompanyProfileDtoList));
+            model.SelectedSupplierRegistry = model.SupplierRegistries[1];
+            model.SelectQuestionnaire();
+            Assert.Empty(model.SelectedQuestionnaireDtos);
         }
 
         [Fact]

@@ -89,18 +89,15 @@ namespace Application.ViewModels.AttachmentPageViewModel
                     AttachmentOrganizationDto data = result.FirstOrDefault();
 
                     // When the supplier has no attachments in this category yet, an empty entry is
-                    // used so uploads and the list view have something to bind to. Its PartyId
-                    // takes the user's Id, not the OrganizationId.
+                    // used so uploads and the list view have something to bind to.
                     data ??= new AttachmentOrganizationDto()
                     {
                         customersAttachmentDtos = [],
-                        PartyId = _user.Id,
+                        PartyId = _user.OrganizationId,
                     };
 
 
-                    // Appends without clearing, so choosing categories one after another builds up
-                    // entries in SuppliersWithAttachments.
-                    SelectedCategoryDto.SuppliersWithAttachments.Add(data);
+                    SelectedCategoryDto.SuppliersWithAttachments = [data];
                     SelectedCategoryDto.SelectedAttachementOrganizationDto = data;
                 }
             }

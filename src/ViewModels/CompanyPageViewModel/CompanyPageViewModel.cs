@@ -171,18 +171,17 @@ namespace Application.ViewModels.CompanyPageViewModel
 
         public async Task SelectCategory(Guid selectedCategoryCode, bool needsExpiration, bool? supplierCanDownload)
         {
-            // Results are cached per category for the current selected organization; a cache hit
-            // returns early and leaves the expiration, download flag and category code from the
-            // previous fetch unchanged.
+            SelectedCategoryNeesExpiration = needsExpiration;
+            CanSupplierDownloadFromSelectedCategory = supplierCanDownload.GetValueOrDefault(true);
+            SelectedCategoryCode = selectedCategoryCode.ToString();
+
+            // Results are cached per category for the current selected organization.
             if (OrganizationCategoryAttachements.ContainsKey(selectedCategoryCode))
             {
                 SelectedAttachementOrganizationDto = OrganizationCategoryAttachements[selectedCategoryCode];
                 return;
             }
 
-            SelectedCategoryNeesExpiration = needsExpiration;
-            CanSupplierDownloadFromSelectedCategory = supplierCanDownload.GetValueOrDefault(true);
-            SelectedCategoryCode = selectedCategoryCode.ToString();
             var result = await _attachmentService.GetOrganizationsWithAttachements(selectedCategoryCode.ToString(), CancellationToken.None, SelectedOrganizationId);
 
             // A non-null but empty result caches an empty DTO, so the next selection of this

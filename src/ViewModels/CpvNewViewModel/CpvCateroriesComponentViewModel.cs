@@ -60,6 +60,7 @@ public class CpvCateroriesComponentViewModel
         else
         {
             //fill for registration use selected cpv codes from the registration
+            SelectedCpvMasterCategoryList = [];
             foreach (var mcategory in MasterCpvCategories)
             {
                 var selectedPerMasterCategory = selectedCpvCategories.Where(c => c.MasterCategoryGroup == mcategory.CpvCode).ToList();
@@ -69,8 +70,6 @@ public class CpvCateroriesComponentViewModel
                     Count = selectedPerMasterCategory.Count()
                 };
 
-                // Appends without clearing, so calling this twice during registration leaves
-                // duplicate count entries.
                 SelectedCpvMasterCategoryList.Add(newSingle);
             }
         }

@@ -138,7 +138,11 @@ namespace Application.ViewModels.MessagesViewModel
 
         public async Task CreateMessage(MessageHeaderDto toSend)
         {
-            await messagesService.CreateNewMessage(toSend);
+            toSend.Attachments = Attachments.Select(a => new MessagesAttachmentDto { FileName = a.Item1, FileContent = a.Item3 }).ToList();
+            if (await messagesService.CreateNewMessage(toSend))
+            {
+                Attachments = new List<Tuple<string, long, byte[]>>();
+            }
         }
 
         public async Task<ViewOrganizationDto> GetReplyOrganization(int partyId)
@@ -230,9 +234,9 @@ namespace Application.ViewModels.MessagesViewModel
         
         public string ExtractPlainText(string htmlContent)
         {
-            // Tags and &nbsp; are removed without leaving a space, so "a<br>b" becomes "ab". A
-            // null input throws.
-            string noHtml = Regex.Replace(htmlContent, @"<[^>]+>|&nbsp;", "").Trim();
+            // Tags are removed without leaving a space, so "a<br>b" becomes "ab"; &nbsp; becomes a
+            // space. A null input throws.
+            string noHtml = Regex.Replace(htmlContent, @"<[^>]+>", "").Replace("&nbsp;", " ").Trim();
             string singleSpacedText = Regex.Replace(noHtml, @"\s+", " ");
             return singleSpacedText;
         }

@@ -77,8 +77,8 @@ namespace Application.ViewModels.QuestionnaireViewModel
         }
 
         /// <summary>
-        /// Order matters: selections are saved first, then the last question submits and stops,
-        /// then any file is uploaded before the branch target is resolved.
+        /// Order matters: selections are saved and any file is uploaded first, then the last
+        /// question submits and stops, else the branch target is resolved.
         /// </summary>
         public async Task Next()
         {
@@ -90,6 +90,10 @@ namespace Application.ViewModels.QuestionnaireViewModel
                 SelectedOptions = new HashSet<string>();
             }
 
+            if(QuestionToShow.QuestionType == QuestionnaireQuestionType.FILEUPLOAD.ToString())
+            {
+                await PostFileToWebAPI();
+            }
 
             var maxSordOrder = QuestionnaireToAnswer.ReplySections.FirstOrDefault().QuestionnaireReplyQuestionDtos.LastOrDefault();
             // Reaching the last question by SortOrder submits as final (ACTIVE); EndQuestionnaire
@@ -108,10 +112,6 @@ namespace Application.ViewModels.QuestionnaireViewModel
 
             }
 
-            if(QuestionToShow.QuestionType == QuestionnaireQuestionType.FILEUPLOAD.ToString())
-            {
-                await PostFileToWebAPI();
-            }
            
 
             // A RESPONSE answer jumps to the option whose text matches the answer exactly; no
@@ -208,6 +208,14 @@ namespace Application.ViewModels.QuestionnaireViewModel
 
 
             QuestionToShow = QuestionsList[QuestionsList.Count() - 1];
+            if (QuestionToShow.QuestionType == QuestionnaireQuestionType.MSELECTION.ToString())
+            {
+                SelectedOptions = new List<string>();
+                if (!string.IsNullOrEmpty(QuestionToShow.QuestionnaireReplyAnswer.AnswerStringValue))
+                {
+                    SelectedOptions = QuestionToShow.QuestionnaireReplyAnswer.AnswerStringValue.Split('|').ToList();
+                }
+            }
             if (QuestionToShow.QuestionType == QuestionnaireQuestionType.FILEUPLOAD.ToString() && QuestionToShow.QuestionnaireReplyAnswer.File != null)
             {
                 FileExpirationDate = QuestionToShow.QuestionnaireReplyAnswer.File.ExpirationDate;

@@ -61,9 +61,9 @@ public class SupplierRegistriesViewModel
     /// </summary>
     public void SelectQuestionnaire()
     {
+        SelectedQuestionnaireDtos = new List<QuestionnaireDto>();
         if (SelectedSupplierRegistry != null)
         {
-            // With no stored codes, the previous selection is left unchanged rather than cleared.
             if (SelectedSupplierRegistry.SelectedQuestionnaireCodes != null && SelectedSupplierRegistry.SelectedQuestionnaireCodes.Any())
             {
                 var result = this.QuestionnaireDtos.Where(q =>
