@@ -16,7 +16,7 @@ namespace Stubs.Backend
         public Task<AadeResponseDto> GetAadeInfo(string vat)
         {
             _tables.AadeRegistry.TryGetValue(vat, out var record);
-            var resultType = new AadeResultType { basic_rec = record };
+            var resultType = new AadeResultType { basic_rec = PortalTables.Copy(record) };
             var methodResponse = new AadeMethodResponse { result = new AadeResult { rg_ws_public2_result_rttype = resultType } };
             return Task.FromResult(new AadeResponseDto { info = new AadeInfo { body = new AadeBody { rgwspublic2afmmethodresponse = methodResponse } } });
         }

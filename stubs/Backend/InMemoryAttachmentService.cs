@@ -15,7 +15,13 @@ namespace Stubs.Backend
 
         public Task<List<AttachmentCategoryDTO>> GetAttachmetsCategories(CancellationToken cancellationToken = default)
         {
-            return Task.FromResult(new List<AttachmentCategoryDTO>(_tables.AttachmentCategories));
+            var tenant = Guid.Parse(_tables.TenantCode);
+            var categories = PortalTables.Copy(_tables.AttachmentCategories.Where(x => x.CustomerCode == tenant).ToList());
+            foreach (var category in categories)
+            {
+                category.OrganizationsWithAttachemntsInThisCategoryCount = SupplierCount(category.AttachmentCategoryCode);
+            }
+            return Task.FromResult(categories);
         }
 
         public Task<List<AttachmentOrganizationDto>> GetAttachmentExpiration(DateTime? fromDate, DateTime? toDate)
@@ -31,7 +37,7 @@ namespace Stubs.Backend
             {
                 throw new FileNotFoundException("No stored image.", $"{container}/{imagePath}");
             }
-            return Task.FromResult<Stream>(new MemoryStream(bytes));
+            return Task.FromResult<Stream>(new MemoryStream(bytes, false));
         }
 
         public Task<List<OrganizationsFileCountDto>> GetCategoryFileCountForOrganization(int organizationId, CancellationToken cancellationToken = default)
@@ -54,8 +60,8 @@ namespace Stubs.Backend
 
         public Task<AttachmentCategoryDTO> CreateNewCategoryAttachment(AttachmentCategoryDTO category)
         {
-            _tables.AttachmentCategories.Add(category);
-            return Task.FromResult(category);
+            _tables.AttachmentCategories.Add(PortalTables.Copy(category));
+            return Task.FromResult(PortalTables.Copy(category));
         }
 
         public Task<bool> UpdateCategoryAttachment(AttachmentCategoryDTO category)
@@ -65,7 +71,7 @@ namespace Stubs.Backend
             {
                 return Task.FromResult(false);
             }
-            _tables.AttachmentCategories[index] = category;
+            _tables.AttachmentCategories[index] = PortalTables.Copy(category);
             return Task.FromResult(true);
         }
 
@@ -82,26 +88,30 @@ namespace Stubs.Backend
 
         public Task<List<CustomersAttachmentDto>> CreateCustomerAttachments(List<CustomersAttachmentDto> attachments)
         {
-            foreach (var attachment in attachments)
+            var stored = PortalTables.Copy(attachments);
+            foreach (var attachment in stored)
             {
                 attachment.AttachmentId = _tables.Attachments.Select(x => x.AttachmentId).DefaultIfEmpty(0).Max() + 1;
                 _tables.Attachments.Add(attachment);
             }
-            return Task.FromResult(new List<CustomersAttachmentDto>(attachments));
+            return Task.FromResult(PortalTables.Copy(stored));
         }
 
         public Task<int> GetCategorySupplierCount(string attachmentCategoryCode)
         {
-            var code = Guid.Parse(attachmentCategoryCode);
-            var count = _tables.Attachments.Where(x => x.AttachmentCategoryCode == code).Select(x => x.SenderPartyId).Distinct().Count();
-            return Task.FromResult(count);
+            return Task.FromResult(SupplierCount(Guid.Parse(attachmentCategoryCode)));
+        }
+
+        private int SupplierCount(Guid attachmentCategoryCode)
+        {
+            return _tables.Attachments.Where(x => x.AttachmentCategoryCode == attachmentCategoryCode).Select(x => x.SenderPartyId).Distinct().Count();
         }
 
         private static List<AttachmentOrganizationDto> ByOrganization(IEnumerable<CustomersAttachmentDto> attachments)
         {
             return attachments
                 .GroupBy(x => x.SenderPartyId)
-                .Select(g => new AttachmentOrganizationDto { PartyId = g.Key, customersAttachmentDtos = g.ToList() })
+                .Select(g => new AttachmentOrganizationDto { PartyId = g.Key, customersAttachmentDtos = PortalTables.Copy(g.ToList()) })
                 .ToList();
         }
     }

@@ -19,7 +19,7 @@ namespace Stubs.Backend
                 .SelectMany(l => l)
                 .Where(l => SameCode(l.LanguageCode, languageCode))
                 .ToList();
-            return Task.FromResult(localizations);
+            return Task.FromResult(PortalTables.Copy(localizations));
         }
 
         public Task<List<CompanyProfileDto>> GetCompanyProfilesByCustomerCode(Guid customerCode, string languageCode = null)
@@ -27,7 +27,7 @@ namespace Stubs.Backend
             var profiles = _tables.CompanyProfiles
                 .Where(p => Guid.TryParse(p.CustomerCode, out var code) && code == customerCode)
                 .ToList();
-            return Task.FromResult(profiles);
+            return Task.FromResult(PortalTables.Copy(profiles));
         }
 
         public Task<bool> SetProfileRequirementsAsync(List<ProfileRequirementDto> requirements, string profileCode)
@@ -39,7 +39,7 @@ namespace Stubs.Backend
             }
             var code = Guid.Parse(profileCode);
             _tables.ProfileRequirements.RemoveAll(r => r.ProfileCode == code);
-            _tables.ProfileRequirements.AddRange(requirements);
+            _tables.ProfileRequirements.AddRange(PortalTables.Copy(requirements));
             profile.SelectedQuestionnaireCodes = requirements
                 .Where(r => r.IsActive && r.QuestionnaireCode.HasValue)
                 .Select(r => r.QuestionnaireCode.Value)
@@ -64,7 +64,7 @@ namespace Stubs.Backend
             {
                 _tables.CompanyProfiles.Add(stored);
             }
-            return Task.FromResult(stored);
+            return Task.FromResult(PortalTables.Copy(stored));
         }
 
         public Task<bool> DeleteAsync(Guid profileCode)
@@ -85,7 +85,7 @@ namespace Stubs.Backend
             var requirements = _tables.OrganizationRequirements
                 .Where(r => r.PartyId == _tables.CurrentPartyId && SameCode(r.LanguageCode, languageCode))
                 .ToList();
-            return Task.FromResult(requirements);
+            return Task.FromResult(PortalTables.Copy(requirements));
         }
 
         public Task<bool> AssignProfileToOrganizationAsync(AssignProfileToOrganizationDto assignment)

@@ -15,12 +15,12 @@ namespace Stubs.Backend
 
         public Task<List<CustomerCPVCategoryDto>> GetSelectedCpvCategoriesByPartyId(int partyId, string languageCode, CancellationToken cancellationToken = default)
         {
-            return Task.FromResult(new List<CustomerCPVCategoryDto>(Registrations(partyId)));
+            return Task.FromResult(PortalTables.Copy(Registrations(partyId)));
         }
 
         public Task<List<CustomerCPVCategoryDto>> GetSelectedOldCpvCategoriesByPartyId(int partyId, string languageCode)
         {
-            return Task.FromResult(new List<CustomerCPVCategoryDto>(Registrations(partyId)));
+            return Task.FromResult(PortalTables.Copy(Registrations(partyId)));
         }
 
         public Task<bool> DeleteSupplierCPVCategoryRegistration(Guid categoryCpvCode, int organizationId, CancellationToken cancellationToken = default)
@@ -32,7 +32,7 @@ namespace Stubs.Backend
 
         public Task<List<CustomerCPVCategoryDto>> GetMasterCPVCategories(string languageCode, CancellationToken cancellationToken = default)
         {
-            return Task.FromResult(_tables.CpvCodes.Where(IsMaster).ToList());
+            return Task.FromResult(PortalTables.Copy(_tables.CpvCodes.Where(IsMaster).ToList()));
         }
 
         public Task<List<MasterCPVCategoryRegistrationCountDto>> GetMasterCategoryRegistrationCounts(int organizationId, CancellationToken cancellationToken = default)
@@ -54,7 +54,7 @@ namespace Stubs.Backend
                 .Where(c => !IsMaster(c) && c.MasterCategoryGroup == cpvCode)
                 .Where(c => string.IsNullOrEmpty(searchString) || Matches(c.CpvCode, searchString))
                 .ToList();
-            return Task.FromResult(codes);
+            return Task.FromResult(PortalTables.Copy(codes));
         }
 
         public Task<bool> CreateSupplierCPVCategoryRegistration(UpdateCustomerCPVCategoryDto registration, CancellationToken cancellationToken = default)
@@ -94,7 +94,7 @@ namespace Stubs.Backend
                 .GroupBy(r => r.CpvCode)
                 .Select(g => g.First())
                 .ToList();
-            return Task.FromResult(codes);
+            return Task.FromResult(PortalTables.Copy(codes));
         }
 
         private static bool IsMaster(CustomerCPVCategoryDto code)

@@ -16,11 +16,11 @@ namespace Stubs.Backend
 
         public Task<List<CustomerDto>> GetCustomersAsync(CustomerDtoCriteria criteria, CancellationToken cancellationToken = default)
         {
-            return Task.FromResult(_tables.Customers
+            return Task.FromResult(PortalTables.Copy(_tables.Customers
                 .Where(c => criteria.CustomerCode == null || string.Equals(c.CustomerCode, criteria.CustomerCode, StringComparison.OrdinalIgnoreCase))
                 .Where(c => criteria.CustomerId == null || c.CustomerId == criteria.CustomerId)
                 .Where(c => criteria.PartyId == null || c.PartyId == criteria.PartyId)
-                .ToList());
+                .ToList()));
         }
 
         public Task<List<CustomersThemeDto>> GetCustomersThemeAsync(CustomersThemeDtoCriteria criteria, CancellationToken cancellationToken = default)
@@ -29,12 +29,12 @@ namespace Stubs.Backend
                 .Where(c => Guid.TryParse(c.CustomerCode, out var code) && code == criteria.CustomerCode)
                 .Select(c => c.CustomerId)
                 .ToHashSet();
-            return Task.FromResult(_tables.CustomerThemes
+            return Task.FromResult(PortalTables.Copy(_tables.CustomerThemes
                 .Where(t => customerIds.Contains(t.CustomerId))
                 .Where(t => string.IsNullOrEmpty(criteria.ThemeName) || t.ThemeName == criteria.ThemeName)
                 .Where(t => criteria.CustomerThemeId == null || t.CustomerThemeId == criteria.CustomerThemeId)
                 .Where(t => criteria.CustomerId == null || t.CustomerId == criteria.CustomerId)
-                .ToList());
+                .ToList()));
         }
     }
 }

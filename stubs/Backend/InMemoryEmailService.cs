@@ -20,13 +20,13 @@ namespace Stubs.Backend
             {
                 return Task.FromResult(false);
             }
-            _tables.SentExpiringFileNotices.Add(options);
+            _tables.SentExpiringFileNotices.Add(PortalTables.Copy(options));
             return Task.FromResult(true);
         }
 
         public Task<List<EmailTemplateDto>> GetEmailTemplatesAsync()
         {
-            return Task.FromResult(new List<EmailTemplateDto>(_tables.EmailTemplates));
+            return Task.FromResult(PortalTables.Copy(_tables.EmailTemplates));
         }
 
         public Task<bool> UpdateEmailTemplate(EmailTemplateDto template)
@@ -36,7 +36,7 @@ namespace Stubs.Backend
             {
                 return Task.FromResult(false);
             }
-            _tables.EmailTemplates[index] = template;
+            _tables.EmailTemplates[index] = PortalTables.Copy(template);
             return Task.FromResult(true);
         }
     }

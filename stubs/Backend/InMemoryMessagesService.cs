@@ -32,9 +32,9 @@ namespace Stubs.Backend
         public Task<List<MessageHeaderDto>> GetMessagesParty(bool incoming, int partyId, string fromDateTime)
         {
             var from = DateTime.Parse(fromDateTime, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal);
-            return Task.FromResult(_tables.Messages
+            return Task.FromResult(PortalTables.Copy(_tables.Messages
                 .Where(m => (incoming ? m.RecipientPartyId : m.SenderPartyId) == partyId && m.DateCreated > from)
-                .ToList());
+                .ToList()));
         }
 
         public Task<int> GetUnreadMessages()
@@ -44,11 +44,12 @@ namespace Stubs.Backend
 
         public Task<List<MessagesAttachmentDto>> GetMessageAttachmentsAsync(Guid messageCode)
         {
-            return Task.FromResult(_tables.MessageAttachments.Where(a => a.MessageCode == messageCode).ToList());
+            return Task.FromResult(PortalTables.Copy(_tables.MessageAttachments.Where(a => a.MessageCode == messageCode).ToList()));
         }
 
-        public Task<bool> CreateNewMessage(MessageHeaderDto message)
+        public Task<bool> CreateNewMessage(MessageHeaderDto sent)
         {
+            var message = PortalTables.Copy(sent);
             if (message.MessageCode == Guid.Empty)
             {
                 message.MessageCode = Guid.NewGuid();

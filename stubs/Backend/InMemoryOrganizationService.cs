@@ -30,7 +30,7 @@ namespace Stubs.Backend
             {
                 organization = _tables.Organizations.FirstOrDefault(o => o.OrgId == companyIdentifier);
             }
-            return Task.FromResult(organization);
+            return Task.FromResult(PortalTables.Copy(organization));
         }
 
         public Task<bool> DeleteOrganizationAsync(int id, CancellationToken cancellationToken = default)
@@ -53,7 +53,7 @@ namespace Stubs.Backend
             organization.ContactName = patch.ContactName;
             organization.ContactEmail = patch.ContactEmail;
             organization.ThemeColor = patch.ThemeColor;
-            organization.Address = patch.Address;
+            organization.Address = PortalTables.Copy(patch.Address);
             organization.Rfxs = new List<string>(patch.RFxEmails ?? new List<string>());
             organization.Currency = Pick(_tables.Currencies, organization.Currency, patch.CurrencyId, c => c.Id, () => new CurrencyDto { Id = patch.CurrencyId });
             organization.Language = Pick(_tables.Languages, organization.Language, patch.LanguageId, l => l.Id, () => new LanguageDto { Id = patch.LanguageId });
@@ -75,23 +75,28 @@ namespace Stubs.Backend
             {
                 return Task.FromResult(false);
             }
-            _tables.Invitations.Add(invitation);
+            _tables.Invitations.Add(PortalTables.Copy(invitation));
             return Task.FromResult(true);
         }
 
         public Task<CountDto> GetCountsAsync(int organizationId)
         {
             // Pending = tenant organizations not active, and their users; PendingUsers = users of the given
-            // organization; the request-delete counts stay 0, as no table records deletion requests.
+            // organization. RequestDelete = tenant organizations, and users of tenant organizations or of the
+            // given organization, that asked to be deleted.
             var pending = _tables.Organizations
                 .Where(o => _tables.TenantOrganizationIds.Contains(o.Id) && !o.IsActive)
                 .Select(o => o.Id)
                 .ToHashSet();
+            var deleteUsers = _tables.Users.Where(u => _tables.DeletionRequestUserIds.Contains(u.Id)).ToList();
             return Task.FromResult(new CountDto
             {
                 PendingOrganizations = pending.Count,
+                RequestDeleteOrganizations = _tables.DeletionRequestOrganizationIds.Count(_tables.TenantOrganizationIds.Contains),
                 PendingUsersOrganizations = _tables.Users.Count(u => pending.Contains(u.OrganizationId)),
-                PendingUsers = _tables.Users.Count(u => u.OrganizationId == organizationId)
+                RequestDeleteUsersOrganizations = deleteUsers.Count(u => _tables.TenantOrganizationIds.Contains(u.OrganizationId)),
+                PendingUsers = _tables.Users.Count(u => u.OrganizationId == organizationId),
+                RequestDeleteUsers = deleteUsers.Count(u => u.OrganizationId == organizationId)
             });
         }
 
@@ -112,14 +117,14 @@ namespace Stubs.Backend
         public Task<UserDto> GetOrganizationAdministrator(int organizationPartyId)
         {
             return Task.FromResult(_tables.OrganizationAdministrators.TryGetValue(organizationPartyId, out var userId)
-                ? _tables.Users.FirstOrDefault(u => u.Id == userId)
+                ? PortalTables.Copy(_tables.Users.FirstOrDefault(u => u.Id == userId))
                 : null);
         }
 
         public Task<OrganizationDto> GetOrganizationByInvitationReferenceCode(string referenceCode)
         {
             return Task.FromResult(_tables.InvitationReferenceCodes.TryGetValue(referenceCode, out var organizationId)
-                ? _tables.Organizations.FirstOrDefault(o => o.Id == organizationId)
+                ? PortalTables.Copy(_tables.Organizations.FirstOrDefault(o => o.Id == organizationId))
                 : null);
         }
 

@@ -15,12 +15,12 @@ namespace Stubs.Backend
 
         public Task<List<QuestionnaireReplyMiniDto>> GetOrganizationRepliesByOrganizationId(int organizationId)
         {
-            return Task.FromResult(_tables.ReplySummaries.Where(r => r.PartyId == organizationId).ToList());
+            return Task.FromResult(PortalTables.Copy(_tables.ReplySummaries.Where(r => r.PartyId == organizationId).ToList()));
         }
 
         public Task<List<QuestionnaireInfoDto>> GetAllQuestionaireInfo(string languageCode)
         {
-            return Task.FromResult(_tables.QuestionnaireInfos.Where(i => i.LanguageCode == languageCode).ToList());
+            return Task.FromResult(PortalTables.Copy(_tables.QuestionnaireInfos.Where(i => i.LanguageCode == languageCode).ToList()));
         }
 
         public Task<Stream> DownLoadQuestionnareTemplate()
@@ -30,36 +30,37 @@ namespace Stubs.Backend
 
         public Task<bool> UploadQuestionnaireFromExcel(byte[] fileBytes)
         {
-            _tables.UploadedQuestionnaireFiles.Add(fileBytes);
+            _tables.UploadedQuestionnaireFiles.Add(PortalTables.Copy(fileBytes));
             return Task.FromResult(true);
         }
 
         public Task<QuestionnaireReplyDto> GetQuestionnaireReplyByReplyCode(Guid replyCode)
         {
-            return Task.FromResult(_tables.QuestionnaireReplies.FirstOrDefault(r => r.ReplyCode == replyCode));
+            return Task.FromResult(PortalTables.Copy(_tables.QuestionnaireReplies.FirstOrDefault(r => r.ReplyCode == replyCode)));
         }
 
         public Task<bool> ApproveReply(ReplyApprovalDto approval)
         {
             var answerExists = _tables.QuestionnaireReplies
                 .SelectMany(r => r.ReplySections)
+                .Where(s => s.QuestionnaireReplyQuestionDtos != null)
                 .SelectMany(s => s.QuestionnaireReplyQuestionDtos)
                 .Any(q => q.QuestionnaireReplyAnswer?.ReplyAnswerCode == approval.ReplyAnswerCode);
             if (answerExists)
             {
-                _tables.ReplyApprovals.Add(approval);
+                _tables.ReplyApprovals.Add(PortalTables.Copy(approval));
             }
             return Task.FromResult(answerExists);
         }
 
         public Task<List<QuestionnaireDto>> GetAllQuestionnaires(string languageCode)
         {
-            return Task.FromResult(_tables.Questionnaires.Where(q => q.LanguageCode == languageCode).ToList());
+            return Task.FromResult(PortalTables.Copy(_tables.Questionnaires.Where(q => q.LanguageCode == languageCode).ToList()));
         }
 
         public Task<QuestionnaireReplyDto> GetQuestionnaireReply(Guid questionnaireCode)
         {
-            return Task.FromResult(_tables.QuestionnaireReplies.FirstOrDefault(r => r.ReplyCode == questionnaireCode));
+            return Task.FromResult(PortalTables.Copy(_tables.QuestionnaireReplies.FirstOrDefault(r => r.ReplyCode == questionnaireCode)));
         }
 
         public Task<bool> UpdateQuestionnaireReply(QuestionnaireReplyDto reply)
@@ -69,7 +70,7 @@ namespace Stubs.Backend
             {
                 return Task.FromResult(false);
             }
-            _tables.QuestionnaireReplies[index] = reply;
+            _tables.QuestionnaireReplies[index] = PortalTables.Copy(reply);
             return Task.FromResult(true);
         }
     }

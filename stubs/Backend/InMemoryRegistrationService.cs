@@ -28,7 +28,7 @@ namespace Stubs.Backend
                     Data = new List<OrganizationDto> { new OrganizationDto { Description = "no-organization-found-for-this-VAT-number" } }
                 });
             }
-            return Task.FromResult(new CheckVatResponseDto { Success = true, Data = matches });
+            return Task.FromResult(new CheckVatResponseDto { Success = true, Data = PortalTables.Copy(matches) });
         }
 
         public Task<UserCreationResponseDto> CreateUserAsync(CreateUserDto user)
@@ -43,7 +43,7 @@ namespace Stubs.Backend
 
         public Task<UserDto> GetRegisterUserInfo(int userId)
         {
-            return Task.FromResult(_tables.Users.FirstOrDefault(u => u.Id == userId));
+            return Task.FromResult(PortalTables.Copy(_tables.Users.FirstOrDefault(u => u.Id == userId)));
         }
 
         public Task<OrganizationCreationResponseDto> CreateOrganizationAsync(CreateOrganizationDto organization)
@@ -66,7 +66,7 @@ namespace Stubs.Backend
                 RegistrationNumber = organization.RegistrationNumber,
                 WebSite = organization.WebSite,
                 ContactEmail = organization.ContactEmail,
-                Address = organization.Address,
+                Address = PortalTables.Copy(organization.Address),
                 Rfxs = new List<string>(organization.RFxEmails ?? new List<string>()),
                 VatCountry = _tables.VatCountries.FirstOrDefault(v => v.Id == organization.VatCountryId) ?? new VatCountryDto { Id = organization.VatCountryId },
                 Currency = _tables.Currencies.FirstOrDefault(c => c.Id == organization.CurrencyId) ?? new CurrencyDto { Id = organization.CurrencyId },
@@ -85,7 +85,7 @@ namespace Stubs.Backend
 
         public Task<List<RegistrationNumberTypeDto>> GetRegistrationNumberTypes()
         {
-            return Task.FromResult(new List<RegistrationNumberTypeDto>(_tables.RegistrationNumberTypes));
+            return Task.FromResult(PortalTables.Copy(_tables.RegistrationNumberTypes));
         }
 
         public Task<bool> CheckIfOrganizationExistsByVAT(string vat)
@@ -111,7 +111,7 @@ namespace Stubs.Backend
                 LastName = user.LastName,
                 Email = user.Email,
                 JobTitle = user.JobTitle,
-                Address = user.Address,
+                Address = PortalTables.Copy(user.Address),
                 DateCreated = DateTime.UtcNow
             };
             _tables.Users.Add(created);

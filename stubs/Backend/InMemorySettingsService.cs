@@ -17,49 +17,49 @@ namespace Stubs.Backend
 
         public Task<List<InfoNewAdminDto>> GetTermsAndConditionsAsync(CancellationToken cancellationToken, int category)
         {
-            return Task.FromResult(_tables.InfoNews.Where(n => n.Category == category).ToList());
+            return Task.FromResult(PortalTables.Copy(_tables.InfoNews.Where(n => n.Category == category).ToList()));
         }
 
         public Task<List<InfoNewAdminDto>> GetInfoNewsAsync()
         {
-            return Task.FromResult(_tables.InfoNews
+            return Task.FromResult(PortalTables.Copy(_tables.InfoNews
                 .Where(n => n.Category != (int)InfoNewsCategories.RegistryLaunchTerms && n.Category != (int)InfoNewsCategories.RegistryLaunch)
-                .ToList());
+                .ToList()));
         }
 
         public Task<List<VatCountryDto>> GetVatCountriesAsync(VatCountryDtoCriteria criteria = null, CancellationToken cancellationToken = default)
         {
-            return Task.FromResult(new List<VatCountryDto>(_tables.VatCountries));
+            return Task.FromResult(PortalTables.Copy(_tables.VatCountries));
         }
 
         public Task<List<CountryDto>> GetCountriesAsync()
         {
-            return Task.FromResult(new List<CountryDto>(_tables.Countries));
+            return Task.FromResult(PortalTables.Copy(_tables.Countries));
         }
 
         public Task<List<LanguageDto>> GetLanguagesAsync()
         {
-            return Task.FromResult(new List<LanguageDto>(_tables.Languages));
+            return Task.FromResult(PortalTables.Copy(_tables.Languages));
         }
 
         public Task<List<TimezoneDto>> GetTimezoneAsync()
         {
-            return Task.FromResult(new List<TimezoneDto>(_tables.Timezones));
+            return Task.FromResult(PortalTables.Copy(_tables.Timezones));
         }
 
         public Task<List<CurrencyDto>> GetCurrencyAsync()
         {
-            return Task.FromResult(new List<CurrencyDto>(_tables.Currencies));
+            return Task.FromResult(PortalTables.Copy(_tables.Currencies));
         }
 
         public Task<List<CpvCategoryGroupDto>> GetAllCpvGategoriesGroupsAsync(CancellationToken cancellationToken = default)
         {
-            return Task.FromResult(new List<CpvCategoryGroupDto>(_tables.CpvCategoryGroups));
+            return Task.FromResult(PortalTables.Copy(_tables.CpvCategoryGroups));
         }
 
         public Task<List<CategoryDto>> GetAllCpvCategoriesTreeAsync(CancellationToken cancellationToken = default)
         {
-            return Task.FromResult(new List<CategoryDto>(_tables.CpvCategoryTree));
+            return Task.FromResult(PortalTables.Copy(_tables.CpvCategoryTree));
         }
     }
 }

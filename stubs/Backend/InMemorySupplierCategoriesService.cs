@@ -16,13 +16,13 @@ namespace Stubs.Backend
         public Task<List<CustomersCategoryDto>> GetCategories(CancellationToken cancellationToken = default)
         {
             var tenant = Guid.Parse(_tables.TenantCode);
-            return Task.FromResult(_tables.SupplierCategories.Where(x => x.IsActive && x.CustomerCode == tenant).ToList());
+            return Task.FromResult(PortalTables.Copy(_tables.SupplierCategories.Where(x => x.IsActive && x.CustomerCode == tenant).ToList()));
         }
 
         public Task<List<LanguageDto>> GetCustomerLanguages(string customerCode, CancellationToken cancellationToken = default)
         {
             var languages = _tables.CustomerLanguages.TryGetValue(customerCode, out var found) ? found : new List<LanguageDto>();
-            return Task.FromResult(new List<LanguageDto>(languages));
+            return Task.FromResult(PortalTables.Copy(languages));
         }
 
         public Task<bool> UpdateSupplierCategoryLocalizations(CustomersCategoryDto category, CancellationToken cancellationToken = default)
@@ -33,13 +33,13 @@ namespace Stubs.Backend
                 return Task.FromResult(false);
             }
             stored.IsActive = category.IsActive;
-            stored.CustomersCategoryLocalizations = new List<CustomersCategoryLocalizationDto>(category.CustomersCategoryLocalizations);
+            stored.CustomersCategoryLocalizations = PortalTables.Copy(category.CustomersCategoryLocalizations);
             return Task.FromResult(true);
         }
 
         public Task<bool> AddSupplierCategoryLocalizations(CustomersCategoryDto category, CancellationToken cancellationToken = default)
         {
-            _tables.SupplierCategories.Add(category);
+            _tables.SupplierCategories.Add(PortalTables.Copy(category));
             return Task.FromResult(true);
         }
 
@@ -51,13 +51,13 @@ namespace Stubs.Backend
 
         public Task<List<CustomersCategoriesPartyDto>> GetCategoriesByPartyId(int partyId)
         {
-            return Task.FromResult(_tables.SupplierCategoryParties.Where(x => x.PartyId == partyId && x.IsActive).ToList());
+            return Task.FromResult(PortalTables.Copy(_tables.SupplierCategoryParties.Where(x => x.PartyId == partyId && x.IsActive).ToList()));
         }
 
         public Task<bool> AddCategoriesToSupplier(List<CustomersCategoriesPartyDto> categories, int partyId)
         {
             _tables.SupplierCategoryParties.RemoveAll(x => x.PartyId == partyId);
-            _tables.SupplierCategoryParties.AddRange(categories);
+            _tables.SupplierCategoryParties.AddRange(PortalTables.Copy(categories));
             return Task.FromResult(true);
         }
     }

@@ -15,7 +15,7 @@ namespace Stubs.Backend
 
         public Task<List<SupplierRegistryDto>> GetSupplierRegistries(string languageCode)
         {
-            var registries = _tables.SupplierRegistries.Where(r => r.IsActive).ToList();
+            var registries = PortalTables.Copy(_tables.SupplierRegistries.Where(r => r.IsActive).ToList());
             foreach (var registry in registries)
             {
                 registry.RegistryCountsDto = Counts(registry.SupplierRegistryCode);
@@ -29,14 +29,14 @@ namespace Stubs.Backend
                 .SelectMany(r => r.SupplierRegistryLocalizations)
                 .Where(l => string.Equals(l.LanguageCode, languageCode, StringComparison.OrdinalIgnoreCase))
                 .ToList();
-            return Task.FromResult(localizations);
+            return Task.FromResult(PortalTables.Copy(localizations));
         }
 
         public Task<SupplierRegistryDto> CreateSupplierRegistry(SupplierRegistryDto registry)
         {
             var stored = Copy(registry, Guid.NewGuid());
             _tables.SupplierRegistries.Add(stored);
-            return Task.FromResult(stored);
+            return Task.FromResult(PortalTables.Copy(stored));
         }
 
         public Task<bool> UpdateSupplierRegistry(SupplierRegistryDto registry)
@@ -52,7 +52,7 @@ namespace Stubs.Backend
 
         public Task<List<CustomersAttachmentDto>> GetRegistryAttachments()
         {
-            return Task.FromResult(new List<CustomersAttachmentDto>(_tables.RegistryAttachments));
+            return Task.FromResult(PortalTables.Copy(_tables.RegistryAttachments));
         }
 
         public Task<List<CustomersAttachmentDto>> SaveSupplierRegistryAttachments(List<CustomersAttachmentDto> attachments)
@@ -64,7 +64,7 @@ namespace Stubs.Backend
                 _tables.RegistryAttachments.Add(copy);
                 stored.Add(copy);
             }
-            return Task.FromResult(stored);
+            return Task.FromResult(PortalTables.Copy(stored));
         }
 
         public Task<bool> DeleteRegistryAttachment(int attachmentId)
@@ -97,13 +97,13 @@ namespace Stubs.Backend
                 _tables.SupplierRegistrations.Add(row);
                 stored.Add(row);
             }
-            return Task.FromResult(stored);
+            return Task.FromResult(PortalTables.Copy(stored));
         }
 
         public Task<List<SupplierRegistriesRegistrationDto>> GetRegisteredOrganizations(Guid? supplierRegistryCode)
         {
             var registrations = _tables.SupplierRegistrations.Where(r => r.SupplierRegistryCode == supplierRegistryCode).ToList();
-            return Task.FromResult(registrations);
+            return Task.FromResult(PortalTables.Copy(registrations));
         }
 
         public Task<SupplierRegistriesRegistrationDto> UpdatSupplierRegistration(SupplierRegistriesRegistrationDto registration)
@@ -114,7 +114,7 @@ namespace Stubs.Backend
                 stored.Status = registration.Status;
                 stored.StatusChangeReason = registration.StatusChangeReason;
             }
-            return Task.FromResult(stored);
+            return Task.FromResult(PortalTables.Copy(stored));
         }
 
         public Task<Dictionary<Guid, RegistryCountsDto>> GetRegistryCounts(List<Guid> supplierRegistryCodes)
@@ -148,47 +148,25 @@ namespace Stubs.Backend
                 .Max() + 1;
         }
 
-        /// <summary>The row to store: new lists, and files not yet uploaded get attachment ids.</summary>
+        /// <summary>The row to store: a copy, and files not yet uploaded get attachment ids.</summary>
         private SupplierRegistryDto Copy(SupplierRegistryDto registry, Guid? code)
         {
-            var stored = new SupplierRegistryDto
-            {
-                SupplierRegistryCode = code,
-                IsActive = registry.IsActive,
-                SelectedQuestionnaireCodes = registry.SelectedQuestionnaireCodes?.ToList(),
-                ExcludedCompanyProfile = registry.ExcludedCompanyProfile?.ToList(),
-                SupplierRegistryLocalizations = registry.SupplierRegistryLocalizations
-                    .Select(l => new SupplierRegistryLocalizationDto
-                    {
-                        LanguageCode = l.LanguageCode,
-                        Title = l.Title,
-                        ShortDescription = l.ShortDescription,
-                        FullDescription = l.FullDescription,
-                        IsActive = l.IsActive
-                    })
-                    .ToList()
-            };
+            var stored = PortalTables.Copy(registry);
+            stored.SupplierRegistryCode = code;
+            stored.RegistryCountsDto = null;
             var nextId = NextAttachmentId();
-            foreach (var file in registry.SupplierRegistryFiles)
+            foreach (var file in stored.SupplierRegistryFiles.Where(f => f.AttachmentId <= 0))
             {
-                stored.SupplierRegistryFiles.Add(Copy(file, file.AttachmentId > 0 ? file.AttachmentId : nextId++));
+                file.AttachmentId = nextId++;
             }
             return stored;
         }
 
         private static CustomersAttachmentDto Copy(CustomersAttachmentDto attachment, int attachmentId)
         {
-            return new CustomersAttachmentDto
-            {
-                AttachmentId = attachmentId,
-                CustomerCode = attachment.CustomerCode,
-                AttachmentCategoryCode = attachment.AttachmentCategoryCode,
-                SenderPartyId = attachment.SenderPartyId,
-                FileName = attachment.FileName,
-                FileSize = attachment.FileSize,
-                FileBytes = attachment.FileBytes,
-                ExpirationDate = attachment.ExpirationDate
-            };
+            var stored = PortalTables.Copy(attachment);
+            stored.AttachmentId = attachmentId;
+            return stored;
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Stubs.Backend
 
         public Task<List<TenderDto>> GetPublicTenders(CancellationToken cancellationToken, TenderSearchDtoCriteria criteria)
         {
-            return Task.FromResult(_tables.Tenders.Where(x => x.IsPublic).ToList());
+            return Task.FromResult(PortalTables.Copy(_tables.Tenders.Where(x => x.IsPublic).ToList()));
         }
     }
 }

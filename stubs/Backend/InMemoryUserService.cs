@@ -14,8 +14,8 @@ namespace Stubs.Backend
 
         public Task<int> GetOrganizationRegisteredUserCount(CancellationToken cancellationToken = default, DateTime? fromDate = null, DateTime? toDate = null)
         {
-            return Task.FromResult(_tables.Users.Count(u =>
-                (fromDate == null || u.DateCreated >= fromDate) && (toDate == null || u.DateCreated <= toDate)));
+            return Task.FromResult(_tables.Users.Count(u => _tables.TenantOrganizationIds.Contains(u.OrganizationId)
+                && (fromDate == null || u.DateCreated >= fromDate) && (toDate == null || u.DateCreated <= toDate)));
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the portal back end's database: in-memory tables (public lists) that the caller fills and
 // the in-memory services read and change. This part holds the tables that several services share; each
 // service area adds its own tables in a PortalTables.<Area>.cs file.
+using System.Text.Json;
 using CosmoONE.PortalService.Dtos;
 
 namespace Stubs.Backend
@@ -40,6 +41,15 @@ namespace Stubs.Backend
         public List<TimezoneDto> Timezones { get; } = new();
         public List<CurrencyDto> Currencies { get; } = new();
         public List<InfoNewAdminDto> InfoNews { get; } = new();
+
+        /// <summary>
+        /// A copy of rows (a JSON round trip): every read hands one out and every write stores one, so, as
+        /// with a back end over the network, no object is shared with the caller.
+        /// </summary>
+        public static T Copy<T>(T rows)
+        {
+            return JsonSerializer.Deserialize<T>(JsonSerializer.Serialize(rows));
+        }
 
         public static ViewOrganizationDto ToView(OrganizationDto organization)
         {

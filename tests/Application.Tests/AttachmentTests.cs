@@ -22,7 +22,7 @@ namespace Application.Tests
 
         private AttachmentCategoryDTO Category(bool needsExpiration = false)
         {
-            var category = new AttachmentCategoryDTO { AttachmentCategoryCode = Guid.NewGuid(), NeedsExpiration = needsExpiration };
+            var category = new AttachmentCategoryDTO { AttachmentCategoryCode = Guid.NewGuid(), CustomerCode = new Guid(_portal.Options.xTenant), NeedsExpiration = needsExpiration };
             _portal.Tables.AttachmentCategories.Add(category);
             return category;
         }
@@ -47,7 +47,7 @@ namespace Application.Tests
             await supplierPage.InitializeModel();
             await buyerPage.InitializeModel();
 
-            Assert.Same(category, Assert.Single(supplierPage.CategoryDtoList));
+            Assert.Equal(category.AttachmentCategoryCode, Assert.Single(supplierPage.CategoryDtoList).AttachmentCategoryCode);
             var count = Assert.Single(supplierPage.CategoryFileCounts);
             Assert.Equal((category.AttachmentCategoryCode, 2), (count.AttachmentCategoryCode, count.FileCount));
             Assert.Single(buyerPage.CategoryDtoList);
@@ -67,7 +67,7 @@ namespace Application.Tests
             Assert.Equal(new Guid(_portal.Options.xTenant), category.CustomerCode);
             Assert.Equal("en", Assert.Single(category.Localizations).LanguageCode);
             Assert.Same(category, Assert.Single(page.CategoryDtoList));
-            Assert.Same(category, Assert.Single(_portal.Tables.AttachmentCategories));
+            Assert.Equal(TestPortal.Json(category), TestPortal.Json(Assert.Single(_portal.Tables.AttachmentCategories)));
             Assert.True(await page.UpdateCategory(new AttachmentCategoryDTO { AttachmentCategoryCode = category.AttachmentCategoryCode, NeedsExpiration = true }));
             Assert.True(_portal.Tables.AttachmentCategories[0].NeedsExpiration);
             Assert.True(await page.DeleteCategory(category));
@@ -178,7 +178,7 @@ namespace Application.Tests
             await page.SelectedCategoryDto.DeleteAttachment(gone.AttachmentId);
 
             Assert.Same(kept, Assert.Single(_portal.Tables.Attachments));
-            Assert.Same(kept, Assert.Single(page.SelectedCategoryDto.SelectedAttachementOrganizationDto.customersAttachmentDtos));
+            Assert.Equal(kept.AttachmentId, Assert.Single(page.SelectedCategoryDto.SelectedAttachementOrganizationDto.customersAttachmentDtos).AttachmentId);
         }
 
         private AttachmentExpirationViewModel Expiration()

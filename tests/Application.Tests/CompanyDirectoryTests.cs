@@ -129,7 +129,7 @@ namespace Application.Tests
 
             var sent = Assert.Single(_portal.Tables.Invitations);
             Assert.Equal(new[] { 1, 2 }, sent.OrganizationIds);
-            Assert.Same(template, sent.EmailTemplateDto);
+            Assert.Equal("Join us", sent.EmailTemplateDto.Subject);
         }
     }
 }

@@ -38,12 +38,12 @@ namespace Application.Tests
 
             await model.InitializeModel();
 
-            Assert.Equal(new[] { first, second }, model.CompanyProfileDtoList);
-            Assert.Same(first, model.SelectedCompanyProfileDto);
-            Assert.Same(q1, Assert.Single(model.SelectedQuestionnaireDtoList));
+            Assert.Equal(TestPortal.Json(new[] { first, second }), TestPortal.Json(model.CompanyProfileDtoList));
+            Assert.Same(model.CompanyProfileDtoList[0], model.SelectedCompanyProfileDto);
+            Assert.Equal(q1.QuestionnaireCode, Assert.Single(model.SelectedQuestionnaireDtoList).QuestionnaireCode);
             Assert.Single(model.LanguageDtoList);
-            model.SelectCompanyProfile(second);
-            Assert.Same(q2, Assert.Single(model.SelectedQuestionnaireDtoList));
+            model.SelectCompanyProfile(model.CompanyProfileDtoList[1]);
+            Assert.Equal(q2.QuestionnaireCode, Assert.Single(model.SelectedQuestionnaireDtoList).QuestionnaireCode);
         }
 
         [Fact]

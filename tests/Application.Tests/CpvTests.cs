@@ -87,7 +87,7 @@ namespace Application.Tests
             await model.InitializeCpvPage(7, "en");
             await model.RevomeCpv(removed.CategoryCPVCode, 7);
 
-            Assert.Equal(new[] { removed, kept }, model.SelectedCpvCategories);
+            Assert.Equal(TestPortal.Json(new[] { removed, kept }), TestPortal.Json(model.SelectedCpvCategories));
             Assert.Same(kept, Assert.Single(_portal.Tables.CpvRegistrations[7]));
         }
 

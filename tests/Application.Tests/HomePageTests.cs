@@ -42,7 +42,7 @@ namespace Application.Tests
         }
 
         [Fact]
-        public async Task Admin_totals_count_tenant_suppliers_and_last_month_sign_ups()
+        public async Task Admin_totals_count_tenant_suppliers_last_month_sign_ups_and_deletion_requests()
         {
             var tables = _portal.Tables;
             tables.Organizations.AddRange(new OrganizationDto[]
@@ -55,8 +55,11 @@ namespace Application.Tests
             tables.Users.AddRange(new UserDto[]
             {
                 new() { Id = 1, OrganizationId = 1, DateCreated = DateTime.Now.AddDays(-2) },
-                new() { Id = 2, OrganizationId = 2, DateCreated = DateTime.Now.AddMonths(-3) }
+                new() { Id = 2, OrganizationId = 2, DateCreated = DateTime.Now.AddMonths(-3) },
+                new() { Id = 3, OrganizationId = 3, DateCreated = DateTime.Now.AddDays(-2) }
             });
+            tables.DeletionRequestOrganizationIds.UnionWith(new[] { 2, 3 });
+            tables.DeletionRequestUserIds.UnionWith(new[] { 1, 3 });
 
             var home = Home(new UserDto { Id = 1, OrganizationId = 1 });
             await home.InitializeAdminComponent();
@@ -66,6 +69,7 @@ namespace Application.Tests
             Assert.Equal(1, home.Last30DaysUsers);
             Assert.Equal(1, home.OrgCounts.PendingOrganizations);
             Assert.Equal(1, home.OrgCounts.PendingUsers);
+            Assert.Equal((1, 1, 1), (home.OrgCounts.RequestDeleteOrganizations, home.OrgCounts.RequestDeleteUsersOrganizations, home.OrgCounts.RequestDeleteUsers));
         }
 
         [Fact]
@@ -83,7 +87,7 @@ namespace Application.Tests
 
             await home.InitializeSupplierComponent("el");
             Assert.Empty(home.OrganizationsRequirementDtoList);
-            Assert.Same(tables.InfoNews[0], Assert.Single(home.OrgNews));
+            Assert.Equal(TestPortal.Json(tables.InfoNews), TestPortal.Json(home.OrgNews));
         }
     }
 }

@@ -38,8 +38,8 @@ namespace Application.Tests
             await model.InitializeModel(true);
 
             Assert.Equal(7, Assert.Single(model.OrganizationsToShow).Id);
-            Assert.Equal(new[] { incoming }, model.AllIncomingMessages);
-            Assert.Equal(new[] { outgoing }, model.AllOutgoingMessages);
+            Assert.Equal(TestPortal.Json(new[] { incoming }), TestPortal.Json(model.AllIncomingMessages));
+            Assert.Equal(TestPortal.Json(new[] { outgoing }), TestPortal.Json(model.AllOutgoingMessages));
             Assert.Equal(1, await model.GetUnreadMessages());
         }
 
@@ -56,8 +56,8 @@ namespace Application.Tests
             await model.Refresh("2000-01-01T00:00:00Z", false);
 
             Assert.Equal(new[] { 7, 8 }, model.OrganizationsToShow.Select(o => o.Id));
-            Assert.Equal(new[] { known, added }, model.AllIncomingMessages);
-            Assert.Equal(new[] { sent }, model.AllOutgoingMessages);
+            Assert.Equal(TestPortal.Json(new[] { known, added }), TestPortal.Json(model.AllIncomingMessages));
+            Assert.Equal(TestPortal.Json(new[] { sent }), TestPortal.Json(model.AllOutgoingMessages));
         }
 
         [Fact]
@@ -100,12 +100,14 @@ namespace Application.Tests
         public async Task Reading_marks_a_message_read_and_delete_drops_it_only_when_the_service_does()
         {
             var model = Model();
-            var incoming = Message(7, 5);
-            var gone = Message(8, 5);
-            _portal.Tables.MessageAttachments.Add(new MessagesAttachmentDto { MessageCode = incoming.MessageCode, FileName = "a.pdf" });
-            _portal.Tables.MessageAttachments.Add(new MessagesAttachmentDto { MessageCode = gone.MessageCode });
+            var stored = Message(7, 5);
+            var removed = Message(8, 5);
+            _portal.Tables.MessageAttachments.Add(new MessagesAttachmentDto { MessageCode = stored.MessageCode, FileName = "a.pdf" });
+            _portal.Tables.MessageAttachments.Add(new MessagesAttachmentDto { MessageCode = removed.MessageCode });
             await model.InitializeModel(false);
-            _portal.Tables.Messages.Remove(gone);
+            _portal.Tables.Messages.Remove(removed);
+            var incoming = model.AllIncomingMessages[0];
+            var gone = model.AllIncomingMessages[1];
 
             await model.GetMessageAttachments(incoming);
             Assert.True(await model.ReadMessage(incoming));
@@ -113,7 +115,7 @@ namespace Application.Tests
             Assert.True(await model.DeleteMessage(incoming, true));
 
             Assert.Equal("a.pdf", Assert.Single(model.messageAttachments).FileName);
-            Assert.True(incoming.IsRead);
+            Assert.True(stored.IsRead);
             Assert.Equal(new[] { gone }, model.AllIncomingMessages);
             Assert.Empty(_portal.Tables.Messages);
         }

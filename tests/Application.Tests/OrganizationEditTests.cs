@@ -42,7 +42,7 @@ namespace Application.Tests
             Assert.Single(model.ListoftimezoneDtos);
             Assert.Single(model.ListifcountryDtos);
             Assert.Equal(2, model.ListofCustomerCategoriesDtos.Count);
-            Assert.Same(_steel, Assert.Single(model.SelectedCustomerCategories));
+            Assert.Equal(_steel.CustomerCategoryCode, Assert.Single(model.SelectedCustomerCategories).CustomerCategoryCode);
 
             model.SelectedOrganizationDto.Name = "Edited";
             await model.InitializeModel(1);

@@ -20,7 +20,7 @@ namespace Application.Tests
 
             await model.GetTenders();
 
-            Assert.Same(open, Assert.Single(model.Tenders));
+            Assert.True(Assert.Single(model.Tenders).IsPublic);
         }
 
         [Fact]

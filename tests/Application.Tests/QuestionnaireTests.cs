@@ -28,20 +28,20 @@ namespace Application.Tests
         {
             var approvable = new QuestionnaireReplyQuestionDto { NeedsApproval = true, QuestionnaireReplyAnswer = new() { ReplyAnswerCode = Guid.NewGuid() } };
             var reply = Reply(approvable, new QuestionnaireReplyQuestionDto { QuestionnaireReplyAnswer = new() { ReplyAnswerCode = Guid.NewGuid() } });
-            reply.ReplySections.Add(new ReplySectionDto());
+            reply.ReplySections.Add(new ReplySectionDto { QuestionnaireReplyQuestionDtos = null });
             var model = new QuestionnaireApproveViewModel(new InMemoryQuestionnairesService(_portal.Tables), null, reply.ReplyCode);
 
             await model.InitializeModel();
             Assert.True(await model.SetApproveStatus(approvable, "REJECTED", "blurry"));
 
-            Assert.Equal(new[] { approvable.QuestionnaireReplyAnswer }, model.GetAllQuestionnaireReplyAnswers());
+            Assert.Equal(TestPortal.Json(new[] { approvable.QuestionnaireReplyAnswer }), TestPortal.Json(model.GetAllQuestionnaireReplyAnswers()));
             var approval = Assert.Single(_portal.Tables.ReplyApprovals);
             Assert.Equal((approvable.QuestionnaireReplyAnswer.ReplyAnswerCode.Value, "REJECTED", "blurry"), (approval.ReplyAnswerCode, approval.ApprovalStatus, approval.ReasonText));
             model.UptateQuestionnaireReplyStatus("REJECTED");
-            Assert.Equal("WAITINGCORRECTION", reply.Status);
+            Assert.Equal("WAITINGCORRECTION", model.SupplierReply.Status);
             model.UptateQuestionnaireReplyStatus("APPROVED");
             model.UptateQuestionnaireReplyStatus("PENDING");
-            Assert.Equal(("CONFIRMED", 3), (reply.Status, reply.ReplyStatus));
+            Assert.Equal(("CONFIRMED", 3), (model.SupplierReply.Status, model.SupplierReply.ReplyStatus));
         }
 
         [Fact]
@@ -53,7 +53,7 @@ namespace Application.Tests
 
             await model.InitializeModel();
 
-            Assert.Equal(new[] { own }, model.QuestionnaireReplies);
+            Assert.Equal(TestPortal.Json(new[] { own }), TestPortal.Json(model.QuestionnaireReplies));
         }
 
         [Fact]
@@ -130,7 +130,7 @@ namespace Application.Tests
             await model.UploadExcel(new BytesBrowserFile("q.xlsx", new byte[512000]));
             await Assert.ThrowsAsync<IOException>(() => model.UploadExcel(new BytesBrowserFile("big.xlsx", new byte[512001])));
 
-            Assert.Equal(new[] { greek }, model.questionnaireInfoDtos);
+            Assert.Equal(TestPortal.Json(new[] { greek }), TestPortal.Json(model.questionnaireInfoDtos));
             Assert.Equal(new byte[] { 9, 8 }, template.ToArray());
             Assert.Equal(512000, Assert.Single(_portal.Tables.UploadedQuestionnaireFiles).Length);
         }

@@ -37,9 +37,9 @@ namespace Application.Tests
             await model.InitializeModel();
 
             Assert.Equal(2, model.SupplierRegistries.Count);
-            Assert.Same(first, model.SelectedSupplierRegistry);
-            Assert.Equal(new[] { parent, child }, model.SelectedQuestionnaireDtos);
-            Assert.Same(excluded, Assert.Single(model.SelectedCompanyProfileDtoList));
+            Assert.Equal(first.SupplierRegistryCode, model.SelectedSupplierRegistry.SupplierRegistryCode);
+            Assert.Equal(TestPortal.Json(new[] { parent, child }), TestPortal.Json(model.SelectedQuestionnaireDtos));
+            Assert.Equal(TestPortal.Json(new[] { excluded }), TestPortal.Json(model.SelectedCompanyProfileDtoList));
             model.SelectedSupplierRegistry = model.SupplierRegistries[1];
             model.SelectQuestionnaire();
             Assert.Empty(model.SelectedQuestionnaireDtos);
@@ -91,7 +91,7 @@ namespace Application.Tests
             var unknown = new SupplierRegistriesRegistrationDto { SupplierRegistryCode = code, PartyId = 6, Status = "PENDING" };
 
             Assert.Null(await model.UpdateSupplierRegistry(unknown, "REJECTED", "no"));
-            Assert.Same(info, model.SupplierRegistryInfoText);
+            Assert.Equal(TestPortal.Json(info), TestPortal.Json(model.SupplierRegistryInfoText));
             Assert.Equal((5, true), (registered.PartyId, registered.SkipRequirement));
             Assert.Equal("APPROVED", approved.Status);
             Assert.Equal(1, registry.RegistryCountsDto.CountsByStatus["APPROVED"]);
@@ -128,10 +128,10 @@ namespace Application.Tests
             await model.UploadFiles(new BytesBrowserFile("new.pdf", new byte[3]));
             await model.UploadFiles(new BytesBrowserFile("big.pdf", new byte[10 * 1024 * 1024 + 1]));
 
-            Assert.Same(terms, Assert.Single(model.Terms));
+            Assert.Equal(TestPortal.Json(new[] { terms }), TestPortal.Json(model.Terms));
             var stored = Assert.Single(_portal.Tables.RegistryAttachments);
             Assert.Equal(("new.pdf", 3), (stored.FileName, stored.FileSize));
-            Assert.Same(stored, Assert.Single(model.AttachmentFiles));
+            Assert.Equal(TestPortal.Json(new[] { stored }), TestPortal.Json(model.AttachmentFiles));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Text.Json;
 using AKSoftware.Localization.MultiLanguages;
 using Application.Mappings;
 using Application.Services.Common;
@@ -32,5 +33,8 @@ namespace Application.Tests
             Mapper = new MapperConfiguration(c => c.AddProfile<AutoMapperProfile>()).CreateMapper();
             Language = new LanguageContainer(new CultureInfo("en-US"), Path.Combine(AppContext.BaseDirectory, "Resources"));
         }
+
+        /// <summary>Rows as JSON, to compare the back end's copies with the rows a test stored.</summary>
+        public static string Json(object rows) => JsonSerializer.Serialize(rows);
     }
 }

@@ -29,7 +29,7 @@ namespace Application.Tests
             model.Telephone = "210";
 
             await model.CheckVat();
-            Assert.Same(org, model.SelectedOrganization);
+            Assert.Equal(TestPortal.Json(org), TestPortal.Json(model.SelectedOrganization));
             Assert.Null(model.ErrorMessage);
 
             Assert.True(await model.CompleteRegistration());
