@@ -150,15 +150,7 @@ namespace Application.ViewModels.QuestionnaireViewModel
 
           
 
-            if (QuestionToShow.QuestionType ==  QuestionnaireQuestionType.MSELECTION.ToString())
-            {
-                SelectedOptions = new List<string>();
-                if(!string.IsNullOrEmpty(QuestionToShow.QuestionnaireReplyAnswer.AnswerStringValue))
-                {
-                    SelectedOptions = QuestionToShow.QuestionnaireReplyAnswer.AnswerStringValue.Split('|').ToList();
-                }
-                
-            }
+            LoadSelectedOptions();
 
             // Every shown question is pushed, so Back retraces branch jumps rather than list
             // order.
@@ -208,19 +200,28 @@ namespace Application.ViewModels.QuestionnaireViewModel
 
 
             QuestionToShow = QuestionsList[QuestionsList.Count() - 1];
-            if (QuestionToShow.QuestionType == QuestionnaireQuestionType.MSELECTION.ToString())
-            {
-                SelectedOptions = new List<string>();
-                if (!string.IsNullOrEmpty(QuestionToShow.QuestionnaireReplyAnswer.AnswerStringValue))
-                {
-                    SelectedOptions = QuestionToShow.QuestionnaireReplyAnswer.AnswerStringValue.Split('|').ToList();
-                }
-            }
+            LoadSelectedOptions();
             if (QuestionToShow.QuestionType == QuestionnaireQuestionType.FILEUPLOAD.ToString() && QuestionToShow.QuestionnaireReplyAnswer.File != null)
             {
                 FileExpirationDate = QuestionToShow.QuestionnaireReplyAnswer.File.ExpirationDate;
             }
 
+        }
+
+        /// <summary>
+        /// A multi-select question shows its saved picks.
+        /// </summary>
+        private void LoadSelectedOptions()
+        {
+            if (QuestionToShow.QuestionType ==  QuestionnaireQuestionType.MSELECTION.ToString())
+            {
+                SelectedOptions = new List<string>();
+                if(!string.IsNullOrEmpty(QuestionToShow.QuestionnaireReplyAnswer.AnswerStringValue))
+                {
+                    SelectedOptions = QuestionToShow.QuestionnaireReplyAnswer.AnswerStringValue.Split('|').ToList();
+                }
+                
+            }
         }
 
         /// <summary>
