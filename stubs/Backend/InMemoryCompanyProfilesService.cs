@@ -49,12 +49,9 @@ namespace Stubs.Backend
 
         public Task<CompanyProfileDto> UpsertCompanyProfilesAsync(CompanyProfileDto profile)
         {
-            var stored = new CompanyProfileDto
-            {
-                ProfileCode = string.IsNullOrEmpty(profile.ProfileCode) ? Guid.NewGuid().ToString() : profile.ProfileCode,
-                CustomerCode = profile.CustomerCode,
-                SelectedQuestionnaireCodes = new List<Guid>(profile.SelectedQuestionnaireCodes ?? new List<Guid>())
-            };
+            var stored = PortalTables.Copy(profile);
+            stored.ProfileCode = string.IsNullOrEmpty(profile.ProfileCode) ? Guid.NewGuid().ToString() : profile.ProfileCode;
+            stored.SelectedQuestionnaireCodes ??= new List<Guid>();
             var index = _tables.CompanyProfiles.FindIndex(p => SameCode(p.ProfileCode, stored.ProfileCode));
             if (index >= 0)
             {
@@ -91,12 +88,7 @@ namespace Stubs.Backend
         public Task<bool> AssignProfileToOrganizationAsync(AssignProfileToOrganizationDto assignment)
         {
             _tables.ProfileAssignments.RemoveAll(a => a.PartyId == assignment.PartyId);
-            _tables.ProfileAssignments.Add(new AssignProfileToOrganizationDto
-            {
-                CompanyProfileCode = assignment.CompanyProfileCode,
-                CustomerCode = assignment.CustomerCode,
-                PartyId = assignment.PartyId
-            });
+            _tables.ProfileAssignments.Add(PortalTables.Copy(assignment));
             return Task.FromResult(true);
         }
 

@@ -66,12 +66,9 @@ namespace Stubs.Backend
             }
             foreach (var code in registration.SelectedCvpCategoryList.Where(c => registered.All(r => r.CpvCode != c.CpvCode)))
             {
-                registered.Add(new CustomerCPVCategoryDto
-                {
-                    CategoryCPVCode = code.CategoryCPVCode == Guid.Empty ? Guid.NewGuid() : code.CategoryCPVCode,
-                    CpvCode = code.CpvCode,
-                    MasterCategoryGroup = code.MasterCategoryGroup
-                });
+                var row = PortalTables.Copy(code);
+                row.CategoryCPVCode = code.CategoryCPVCode == Guid.Empty ? Guid.NewGuid() : code.CategoryCPVCode;
+                registered.Add(row);
             }
             return Task.FromResult(true);
         }

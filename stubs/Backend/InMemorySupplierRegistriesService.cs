@@ -84,16 +84,9 @@ namespace Stubs.Backend
                 {
                     continue;
                 }
-                var row = new SupplierRegistriesRegistrationDto
-                {
-                    SupplierRegistryCode = registration.SupplierRegistryCode,
-                    PartyId = partyId,
-                    SkipRequirement = registration.SkipRequirement,
-                    RegistrationStarted = registration.RegistrationStarted,
-                    DueDate = registration.DueDate,
-                    Status = string.IsNullOrEmpty(registration.Status) ? "PENDING" : registration.Status,
-                    StatusChangeReason = registration.StatusChangeReason
-                };
+                var row = PortalTables.Copy(registration);
+                row.PartyId = partyId;
+                row.Status = string.IsNullOrEmpty(registration.Status) ? "PENDING" : registration.Status;
                 _tables.SupplierRegistrations.Add(row);
                 stored.Add(row);
             }
