@@ -84,7 +84,10 @@ namespace Application.Tests
         [Fact]
         public async Task Saving_patches_the_organization_then_writes_every_category_with_its_selection()
         {
+            // A link to a category the tenant no longer lists is not selected, and saving still works.
+            _portal.Tables.SupplierCategoryParties.Add(new CustomersCategoriesPartyDto { PartyId = 1, CustomerCategoryCode = Guid.NewGuid(), IsActive = true });
             var model = await Loaded();
+            Assert.True(await model.UpdateOrganizationAsync());
             model.SelectedOrganizationDto.Name = "Acme Ltd";
             model.SelectedOrganizationDto.Currency = model.ListofcurrencyDtos[1];
             model.SelectedOrganizationDto.Rfxs.Add("rfx@acme.com");

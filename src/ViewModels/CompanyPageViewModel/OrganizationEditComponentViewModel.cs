@@ -126,11 +126,14 @@ namespace Application.ViewModels.CompanyPageViewModel
                 if (result != null)
                 {
                     // SelectedCustomerCategories is only appended to, never cleared, so a second
-                    // call adds duplicates; a code missing from the full list adds a null entry,
-                    // because Find returns null.
+                    // call adds duplicates; a code missing from the full list is skipped.
                     result.ForEach(category =>
                     {
-                        SelectedCustomerCategories.Add(categories.Find(x => x.CustomerCategoryCode == category.CustomerCategoryCode));
+                        var match = categories.Find(x => x.CustomerCategoryCode == category.CustomerCategoryCode);
+                        if (match != null)
+                        {
+                            SelectedCustomerCategories.Add(match);
+                        }
                     });
                 }
             }
