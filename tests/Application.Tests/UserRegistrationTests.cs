@@ -27,6 +27,8 @@ namespace Application.Tests
             model.Firstname = "Ann";
             model.Email = "ann@x.gr";
             model.Telephone = "210";
+            model.Jobtitle = "Buyer";
+            model.CompanyDepartment = "Sales";
 
             await model.CheckVat();
             Assert.Equal(TestPortal.Json(org), TestPortal.Json(model.SelectedOrganization));
@@ -34,9 +36,15 @@ namespace Application.Tests
 
             Assert.True(await model.CompleteRegistration());
             var user = Assert.Single(_portal.Tables.Users);
-            Assert.Equal((7, "Ann", "ann@x.gr"), (user.OrganizationId, user.FirstName, user.Email));
+            Assert.Equal((7, "Ann", "ann@x.gr", "Buyer"), (user.OrganizationId, user.FirstName, user.Email, user.JobTitle));
             Assert.Equal((0, "210", null), (user.Address.Id, user.Address.Phone1, user.Address.Fax));
             Assert.Equal(user.UserName, model.CreatedUserUsermane);
+
+            // A later check with several matches leaves the choice to the user.
+            _portal.Tables.Organizations.Add(new OrganizationDto { Id = 8, RegistrationNumber = "123", VatCountry = new VatCountryDto { Id = 1 } });
+            await model.CheckVat();
+            Assert.Equal(2, model.CheckVatListOrgs.Count);
+            Assert.Null(model.SelectedOrganization);
         }
 
         [Fact]

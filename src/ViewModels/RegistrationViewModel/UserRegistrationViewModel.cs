@@ -59,8 +59,9 @@ public class UserRegistrationViewModel
 
         var checkingResult = await _registrationService.CheckVatAsync(listModel);
 
-        // With a single match it is chosen at once; with several, SelectedOrganization keeps its
-        // earlier value until the user picks one.
+        // With a single match it is chosen at once; otherwise an earlier choice is cleared, and
+        // with several the user picks one.
+        SelectedOrganization = null;
         if (checkingResult.Success)
         {
             CheckVatListOrgs = checkingResult.Data;
@@ -75,8 +76,8 @@ public class UserRegistrationViewModel
             if (checkingResult != null && checkingResult.Data != null)
             {
                 // On failure the first entry's description is shown with hyphens as spaces; an
-                // empty Data list makes FirstOrDefault null and this line throws.
-                ErrorMessage = checkingResult.Data.FirstOrDefault().Description.Replace("-", " ");
+                // empty Data list leaves no message.
+                ErrorMessage = checkingResult.Data.FirstOrDefault()?.Description.Replace("-", " ");
             }
         }
     }
@@ -93,8 +94,7 @@ public class UserRegistrationViewModel
         CreateUserDto.FirstName = Firstname;
         CreateUserDto.LastName = Lastname;
         CreateUserDto.Email = Email;
-        // JobTitle takes the department; the Jobtitle property is not sent.
-        CreateUserDto.JobTitle = CompanyDepartment;
+        CreateUserDto.JobTitle = Jobtitle;
 
         // SelectedOrganization must be set by CheckVat or by the user before this runs, or this
         // line throws.
