@@ -39,6 +39,10 @@ namespace Application.Tests
             await newcomer.InitializeModel();
             Assert.Null(newcomer.Organization.Name);
             Assert.Empty(newcomer.UserApplications);
+
+            var nobody = Home(null);
+            await nobody.InitializeModel();
+            Assert.Null(nobody.Organization.Name);
         }
 
         [Fact]

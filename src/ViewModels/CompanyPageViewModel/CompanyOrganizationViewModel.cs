@@ -12,6 +12,10 @@ public class CompanyOrganizationViewModel
     private readonly IAttachmentService _attachmentService;
     public int OrganizationPartyId { get; set; }
     public List<AttachmentCategoryDTO> AttachmentCategories { get; set; } = new();
+    /// <summary>
+    /// The fetch started by the constructor; awaiting it gives its completion and its errors.
+    /// </summary>
+    public Task Initialization { get; }
 
     public CompanyOrganizationViewModel(int partyId, List<AttachmentCategoryDTO> attachmentCategories, 
         IAttachmentService attachmentService)
@@ -19,9 +23,9 @@ public class CompanyOrganizationViewModel
         _attachmentService = attachmentService;
         OrganizationPartyId = partyId;
         AttachmentCategories = attachmentCategories;
-        // Started without await, so the constructor returns before any fetch finishes and
-        // exceptions from it are not observed here.
-        Initialize();
+        // Started without await, so the constructor returns before any fetch finishes; callers
+        // await Initialization for the result and its errors.
+        Initialization = Initialize();
     }
 
     /// <summary>

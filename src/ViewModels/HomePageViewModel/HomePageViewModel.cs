@@ -64,8 +64,8 @@ namespace Application.ViewModels.HomePageViewModel
         //Component Initialize
         public async Task InitializeModel()
         {
-            //Return if user is new and not registered
-            if((User!= null ) && (User.Id == 0))
+            //Return if there is no user, or it is new and not registered
+            if((User == null ) || (User.Id == 0))
             {
                 return;
             }
