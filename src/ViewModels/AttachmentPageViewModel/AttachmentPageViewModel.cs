@@ -335,7 +335,8 @@ namespace Application.ViewModels.AttachmentPageViewModel
             {
                 // OpenReadStream throws if the file is larger than maxFileSize, and the upload is
                 // abandoned.
-                await file.OpenReadStream(maxFileSize).CopyToAsync(ms);
+                await using var fileStream = file.OpenReadStream(maxFileSize);
+                await fileStream.CopyToAsync(ms);
 
                 fileToUpload.FileBytes = ms.ToArray();
                 fileToUpload.FileName = file.Name;

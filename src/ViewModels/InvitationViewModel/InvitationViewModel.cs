@@ -204,7 +204,7 @@ namespace Application.ViewModels.InvitationViewModel
 
         private bool ValidateEmailUsingRegex(string emailAddress)
         {
-            string pattern = @"^[a-zA-Z0-9.!#$%&'*+-/=?^_`{|}~]+@[a-zA-Z0-9-]+(?:\.[a-zA-Z0-9-]+)*$";
+            string pattern = @"^[a-zA-Z0-9.!#$%&'*+\-/=?^_`{|}~]+@[a-zA-Z0-9-]+(?:\.[a-zA-Z0-9-]+)*$";
             Regex regex = new Regex(pattern);
             return regex.IsMatch(emailAddress);
         }

@@ -48,7 +48,7 @@ namespace Application.ViewModels.LayoutViewModel
         protected async Task<string> GetImageBase64String(string container, string imagePath, IAttachmentService AttachmentService, CancellationToken cancellationToken = default)
         {
 
-            Stream theImage = await AttachmentService.GetImage(container, imagePath, cancellationToken);
+            await using Stream theImage = await AttachmentService.GetImage(container, imagePath, cancellationToken);
 
             return Convert.ToBase64String(await ReadStreamAsync(theImage));
 

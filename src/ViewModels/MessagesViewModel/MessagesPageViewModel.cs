@@ -100,7 +100,8 @@ namespace Application.ViewModels.MessagesViewModel
                             // The same limit is passed to the stream because OpenReadStream throws
                             // if the file exceeds its own maximum. The whole file is buffered in
                             // memory.
-                            await file.OpenReadStream(MaxFileSizeBytes).CopyToAsync(ms);
+                            await using var fileStream = file.OpenReadStream(MaxFileSizeBytes);
+                            await fileStream.CopyToAsync(ms);
                             var fileContent = ms.ToArray();
                             var attachmentInfo = new Tuple<string, long, byte[]>(file.Name, file.Size, fileContent);
                             Attachments.Add(attachmentInfo);

@@ -31,10 +31,9 @@ namespace Application.ViewModels.QuestionnaireViewModel
         public AttachmentCategoryDTO SelectedCategoryDto { get; set; } = new AttachmentCategoryDTO();
         public AttachmentCategoryDTO SellectedAttachmentcategoryDto { get; set; } = new AttachmentCategoryDTO();
         /// <summary>
-        /// Starts as DateTime.MinValue rather than null, so the upload default to UtcNow applies
-        /// only after a non-upload question has cleared it.
+        /// Starts as null, so an upload that needs an expiration defaults to UtcNow.
         /// </summary>
-        public DateTime? FileExpirationDate { get; set; } = new DateTime?(new DateTime());
+        public DateTime? FileExpirationDate { get; set; }
         public QuestionnaireViewModel(IQuestionnairesService questionnairesService, IAttachmentService attachmentService, IConfiguration configuration)
         {
             _questionnairesService = questionnairesService;
@@ -278,7 +277,8 @@ namespace Application.ViewModels.QuestionnaireViewModel
                     {
                         // Passing the same limit keeps OpenReadStream from rejecting files that
                         // passed the size check, since its default limit is smaller.
-                        await _file.OpenReadStream(maxFileSize).CopyToAsync(ms);
+                        await using var fileStream = _file.OpenReadStream(maxFileSize);
+                        await fileStream.CopyToAsync(ms);
 
                         fileToUpload.FileBytes = ms.ToArray();
                         fileToUpload.FileName = _file.Name;

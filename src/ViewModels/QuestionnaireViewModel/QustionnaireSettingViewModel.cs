@@ -43,7 +43,8 @@ namespace Application.ViewModels.QuestionnaireViewModel
 
             {
                 // Files larger than 512000 bytes (500 KB) make the stream throw while reading.
-                await file.OpenReadStream(maxAllowedSize: 512000).CopyToAsync(ms);
+                await using var fileStream = file.OpenReadStream(maxAllowedSize: 512000);
+                await fileStream.CopyToAsync(ms);
                 var fileBytes = ms.ToArray();
                 await _questionnairesService.UploadQuestionnaireFromExcel(fileBytes);
 

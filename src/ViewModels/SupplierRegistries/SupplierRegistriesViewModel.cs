@@ -189,6 +189,10 @@ public class SupplierRegistriesViewModel
     /// </summary>
     public async Task<bool> RemoveSelected()
     {
+        if (SelectedSupplierRegistry == null)
+        {
+            return false;
+        }
         if (SelectedSupplierRegistry.SupplierRegistryCode != null && SelectedSupplierRegistry.SupplierRegistryCode != Guid.Empty)
         {
             SelectedSupplierRegistry.IsActive = false;
@@ -227,7 +231,8 @@ public class SupplierRegistriesViewModel
         var fileToUpload = new CustomersAttachmentDto();
         using var ms = new MemoryStream();
         // OpenReadStream throws once more than maxFileSize bytes are read.
-        await file.OpenReadStream(maxFileSize).CopyToAsync(ms);
+        await using var fileStream = file.OpenReadStream(maxFileSize);
+        await fileStream.CopyToAsync(ms);
         fileToUpload.FileName = file.Name;
         // The cast to int wraps for files of 2 GB or more.
         fileToUpload.FileSize = (int)file.Size;

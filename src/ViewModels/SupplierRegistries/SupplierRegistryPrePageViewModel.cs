@@ -72,7 +72,8 @@ public class SupplierRegistryPrePageViewModel
         if (file.Size <= maxFileSize)
         {
             await using var ms = new MemoryStream();
-            await file.OpenReadStream(maxFileSize).CopyToAsync(ms);
+            await using var fileStream = file.OpenReadStream(maxFileSize);
+            await fileStream.CopyToAsync(ms);
             fileToUpload.FileBytes = ms.ToArray();
             fileToUpload.FileName = file.Name;
             fileToUpload.FileSize = (int)file.Size;
