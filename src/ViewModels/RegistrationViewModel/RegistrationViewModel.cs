@@ -191,8 +191,7 @@ public class RegistrationViewModel
 
     public bool ValidateEmailUsingRegex(string emailAddress)
     {
-        // Inside the brackets "+-/" is a range from '+' to '/', which also lets ',' through in the
-        // local part. The domain has no dot requirement, so "a@b" passes.
+        // The domain has no dot requirement, so "a@b" passes.
         var regex = new Regex(@"^[a-zA-Z0-9.!#$%&'*+\-/=?^_`{|}~]+@[a-zA-Z0-9-]+(?:\.[a-zA-Z0-9-]+)*$");
         return regex.IsMatch(emailAddress);
     }
